@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+
+namespace LogConv
+{
+    class Na9File : BinaryLogFile
+    {
+        const int NA9_CALL_SIZE = 12;
+
+        byte[] Na9Header;
+
+        public Na9File() { }
+
+        public Na9File(string newFileName) : this()
+        {
+            this.fileName = newFileName;
+        }
+
+        internal override void parseFile()
+        {
+            FileStream fs = new FileStream(fileName, FileMode.Open);
+            binaryReader = new BinaryReader(fs);
+            // The header is read as one 800-byte block; the name, address and club fields follow
+            // the 12-byte call at fixed offsets.
+            Na9Header = binaryReader.ReadBytes(800);
+
+            Callsign = BitConverter.ToString(Na9Header, 0, NA9_CALL_SIZE);
+            MyName = BitConverter.ToString(Na9Header, NA9_CALL_SIZE, 30);
+            MyStreet = BitConverter.ToString(Na9Header, (NA9_CALL_SIZE + 30), 30);
+            MyCity = BitConverter.ToString(Na9Header, (NA9_CALL_SIZE + 60), 30);
+            MyState = BitConverter.ToString(Na9Header, (NA9_CALL_SIZE + 90), 30);
+            MyPostalCode = BitConverter.ToString(Na9Header, (NA9_CALL_SIZE + 120), 5);
+            BitConverter.ToChar(Na9Header, (NA9_CALL_SIZE + 125));
+            ClubName = BitConverter.ToString(Na9Header, (NA9_CALL_SIZE + 126), 30);
+
+        }
+    }
+}
