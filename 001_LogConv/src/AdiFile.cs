@@ -525,6 +525,11 @@ namespace LogConv
 					{
 						Contest = (ContestType)adifContestNames.GetKey(index);
 					}
+					// Another logger's contest_id is one of the standard ADIF contest IDs.
+					else if (ADIFContestNameLookup.ContainsKey(fieldValue))
+					{
+						Contest = ADIFContestNameLookup[fieldValue];
+					}
 				}
 				return;
 			}
@@ -832,7 +837,7 @@ namespace LogConv
 
 						case "LogConv.BandType":
 							BandType band = (BandType)memberValue;
-							if (band == BandType.Unknown)
+							if (band == BandType.BandUnknown)
 								continue;
 							if (adifBandNames.Contains(band))
 							{
@@ -994,7 +999,7 @@ namespace LogConv
 
 							case "LogConv.BandType":
 								BandType band = (BandType)memberValue;
-								if (band == BandType.Unknown)
+								if (band == BandType.BandUnknown)
 									continue;
 								if (adifBandNames.Contains(band))
 								{

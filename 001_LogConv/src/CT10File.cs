@@ -9,7 +9,7 @@ namespace LogConv
         public Ct10File(string newFileName)
             : base(newFileName)
         {
-            CT_QSO_SIZE = 50;
+            CT_QSO_SIZE = 64;
         }
 
         public override QSO parseQSO()

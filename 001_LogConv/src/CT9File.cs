@@ -453,7 +453,7 @@ namespace LogConv
 			System.Byte bandEncoded = binaryReader.ReadByte();
 			// A single-band contest forces its band, but the band byte is still read to keep the
 			// offset.
-			if (rules.SingleBand != BandType.BandNone)
+			if (rules.SingleBand != BandType.BandUnknown)
 				q.Band = rules.SingleBand;
 			else if ((listIndex = ct9BandValues.IndexOfValue((int)bandEncoded)) != -1)
 				q.Band = (BandType)ct9BandValues.GetKey(listIndex);

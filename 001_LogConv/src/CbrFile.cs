@@ -468,7 +468,7 @@ namespace LogConv
       string strCategory = null;
       // An unset category is changed on the log itself to SingleOp, so the change persists after
       // this call.
-      if (ContestCategory == ContestCategoryType.UnknownOrNone) {
+      if (ContestCategory == ContestCategoryType.Unknown) {
         LogFile.CallbackMessage(LogLevelType.Info, "The operating category was defaulted to be single op.");
         this.ContestCategory = ContestCategoryType.SingleOp;
       }
@@ -639,7 +639,7 @@ namespace LogConv
             break;
           default:
             String strError;
-            if (Contest == ContestType.UnknownOrNone)
+            if (Contest == ContestType.Unknown)
             {
               strError = "Cabrillo output does not support general QSO logs.";
             }
@@ -671,7 +671,7 @@ namespace LogConv
       {
         // When no mode is set, it is inferred from the contacts. One common mode is used as is;
         // any mix becomes Mixed. The result is stored on the log.
-        if (Mode == ModeType.UnknownOrNone)
+        if (Mode == ModeType.Unknown)
         {
           QSO tmpQSO;
           tmpQSO = (QSO)qsos[0];
@@ -1086,7 +1086,7 @@ namespace LogConv
               }
             }
             Contest = LogFile.GetContest(documentElementNode.Attributes["Name"].Value);
-            if (Contest == ContestType.UnknownOrNone)
+            if (Contest == ContestType.Unknown)
             {
               throw new Exception("Cabrillo input of " + strValue + " logs is not currently supported.");
             }

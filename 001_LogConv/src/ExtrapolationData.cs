@@ -338,7 +338,7 @@ namespace LogConv
 
             // Continent
             // CQ zone
-            if (orig.Continent == ContinentType.NONE && orig.CQZone != 0)
+            if (orig.Continent == ContinentType.Unknown && orig.CQZone != 0)
             {
                 // A zone-to-continent lookup is attempted whenever a CQ or ITU zone is known; a
                 // matched Value must name a ContinentType or Enum.Parse throws.
@@ -350,7 +350,7 @@ namespace LogConv
             }
 
             // ITU zone
-            if (orig.Continent == ContinentType.NONE && orig.ITUZone != 0)
+            if (orig.Continent == ContinentType.Unknown && orig.ITUZone != 0)
             {
                 field_value = this.GetExtrapolatedValue(this.Continents, "ITUZones", orig.ITUZone.ToString());
                 if (field_value != null)

@@ -63,7 +63,7 @@ namespace LogConv
                 destinationFile.SetLogCallback(new LogMessage(WriteMessage));
 
                 // Replaces the source contest before parsing begins.
-                if (ProgramOptions.ContestOverride != ContestType.UNKNOWN)
+                if (ProgramOptions.ContestOverride != ContestType.Unknown)
                     sourceFile.Contest = ProgramOptions.ContestOverride;
 
                 // Parse them.

@@ -317,6 +317,10 @@ namespace LogConv
         /// </summary>
         internal void normalize(ContestType contest, SortedList contestRules, LogFile log)
         {
+            // A log that gives only the frequency gets its band from it.
+            if (Band == BandType.BandUnknown && !String.IsNullOrEmpty(Freq))
+                Band = DetermineBand(Freq);
+
             // Contests without their own entry use the GENERAL_QSO rules, so contestRules must
             // contain that entry.
             ContestRulesType rules;

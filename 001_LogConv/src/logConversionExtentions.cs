@@ -338,5 +338,96 @@ public enum VEProvinceType
 	YT,
 }
 
+/// <summary>
+/// ContinentType enum type
+/// </summary>
+public enum ContinentType 
+{
+	Unknown,
+	AF,
+	AN,
+	AS,
+	EU,
+	NA,
+	OC,
+	SA,
+}
+/// <summary>
+/// StateType enum type: the US states and DC
+/// </summary>
+public enum StateType 
+{
+	Unknown,
+	AK,
+	AL,
+	AR,
+	AZ,
+	CA,
+	CO,
+	CT,
+	DC,
+	DE,
+	FL,
+	GA,
+	HI,
+	IA,
+	ID,
+	IL,
+	IN,
+	KS,
+	KY,
+	LA,
+	MA,
+	MD,
+	ME,
+	MI,
+	MN,
+	MO,
+	MS,
+	MT,
+	NC,
+	ND,
+	NE,
+	NH,
+	NJ,
+	NM,
+	NV,
+	NY,
+	OH,
+	OK,
+	OR,
+	PA,
+	RI,
+	SC,
+	SD,
+	TN,
+	TX,
+	UT,
+	VA,
+	VT,
+	WA,
+	WI,
+	WV,
+	WY,
+}
+/// <summary>
+/// MonthType enum type: Jan is 1, so a month number casts to its name
+/// </summary>
+public enum MonthType 
+{
+	Jan = 1,
+	Feb,
+	Mar,
+	Apr,
+	May,
+	Jun,
+	Jul,
+	Aug,
+	Sep,
+	Oct,
+	Nov,
+	Dec,
+}
+
 
 } // namespace LogConv

@@ -428,7 +428,7 @@ namespace LogConv
 				Out.SetLogCallback(new LogMessage(WriteMessage));
 
 				// apply program options to log
-				if (ProgramOptions.ContestOverride != ContestType.ContestUnknown)
+				if (ProgramOptions.ContestOverride != ContestType.Unknown)
 					In.Contest = ProgramOptions.ContestOverride;
 				// Options are copied before parseLogFile because parsing reads them.
 				ProgramOptions.Extrapolate = this.checkExtrapolate.Checked;

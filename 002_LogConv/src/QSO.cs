@@ -401,6 +401,11 @@ namespace LogConv {
 		internal void normalize(ContestType contest, SortedList contestRules, LogFile log) {
 			ContestRulesType rules;
 
+			// A log that gives only the frequency gets its band from it.
+			if ((Band == BandType.BandUnknown) && !String.IsNullOrEmpty(Freq)) {
+				Band = DetermineBand(Freq);
+			}
+
 			// Use general rules as default in case the desired contest doesn't have any defined rules
 			if (contestRules.IndexOfKey(contest) != -1)
 				rules = (ContestRulesType)contestRules[contest];
