@@ -949,6 +949,7 @@ namespace LogConv
             this.MyCountry = strValue;
             break;
           case "ARRL-SECTION":
+          case "LOCATION":
             this.ArrlSection = strValue;
             break;
           case "CALLSIGN":
