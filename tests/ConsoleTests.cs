@@ -139,6 +139,27 @@ namespace LogConv.Tests
         }
 
         [Fact]
+        public void ExtrapolateFillsZonesStateAndContinent()
+        {
+            using var clogconv = new Clogconv();
+            clogconv.Write("log.adi", Logs.Adif(4, "", "freq", "14.025", "mode", "CW")
+                .Replace("<call:5>K1ABC ", "<call:5>K1ABC <state:2>CT ")
+                .Replace("<call:5>W2XYZ ", "<call:5>W2XYZ <arrl_sect:3>SCV ")
+                .Replace("<call:5>DL1AA ", "<call:5>DL1AA <cqz:2>14 ")
+                .Replace("<call:5>JA1ZZ ", "<call:5>JA1ZZ <qth:7>Nowhere "));
+
+            clogconv.Run("log.adi", "plain.adi");
+            clogconv.Run("log.adi", "x.adi", "-x");
+
+            Assert.DoesNotContain("<cont:", clogconv.ReadAdif("plain.adi"));
+            string output = clogconv.ReadAdif("x.adi");
+            Assert.Contains("<mode:2>CW <state:2>CT <cont:2>NA <cqz:1>5 <ituz:1>8 <eor>", output);
+            Assert.Contains("<mode:2>CW <arrl_sect:3>SCV <state:2>CA <cont:2>NA <cqz:1>3 <ituz:1>6 <eor>", output);
+            Assert.Contains("<mode:2>CW <cont:2>EU <cqz:2>14 <eor>", output);
+            Assert.Contains("<mode:2>CW <qth:7>Nowhere <eor>", output);
+        }
+
+        [Fact]
         public void VerboseCountsTheQsos()
         {
             using var clogconv = new Clogconv();

@@ -112,6 +112,24 @@ namespace LogConv.Tests
         }
 
         [Theory]
+        [InlineData(ContestType.ARRL_SS, "Connecticut", "CT", null)]
+        [InlineData(ContestType.ARRL_SS, "santa clara valley", "SCV", null)]
+        [InlineData(ContestType.ARRL_SS, "Atlantis", null, "Atlantis")]
+        [InlineData(ContestType.NA_QP, "Connecticut", "CT", null)]
+        [InlineData(ContestType.NA_QP, "New York", "NY", null)]
+        [InlineData(ContestType.NA_QP, "Atlantis", null, "Atlantis")]
+        public void NormalizeTurnsASpelledOutSectionOrStateIntoItsCode(ContestType contest, string qth, string code, string qthLeft)
+        {
+            var log = new LogFile { Callsign = "N0CALL" };
+            var qso = new QSO { Qth = qth, SerialNumberReceived = 5 };
+
+            qso.normalize(contest, LogFile.contestRules, log);
+
+            Assert.Equal(code, contest == ContestType.ARRL_SS ? qso.ArrlSection : qso.State?.ToString());
+            Assert.Equal(qthLeft, qso.Qth);
+        }
+
+        [Theory]
         [InlineData("SS", ContestType.ARRL_SS)]
         [InlineData("ARRL-SS-CW", ContestType.ARRL_SS)]
         [InlineData("CQ-WW-RTTY", ContestType.CQWW_RTTY)]
