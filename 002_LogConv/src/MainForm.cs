@@ -395,8 +395,8 @@ namespace LogConv
 			bool goForBroke = true;
 			try
 			{
-				// check for empty file names
-				foreach (System.Windows.Forms.Control ctrl in this.Controls)
+				// check for empty file names; a copy is walked, as SetError may add to Controls
+				foreach (System.Windows.Forms.Control ctrl in new ArrayList(this.Controls))
 				{
 					this.myErrorProvider.SetError(ctrl, "");
 					if ((ctrl is System.Windows.Forms.TextBox) && (ctrl.Text == ""))
