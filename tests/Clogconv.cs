@@ -42,9 +42,10 @@ namespace LogConv.Tests
                 start.ArgumentList.Add(arg);
             using (Process process = Process.Start(start))
             {
-                string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                return output;
+                // A run that never ends is killed, so its test fails instead of hanging.
+                if (!process.WaitForExit(60000))
+                    process.Kill(true);
+                return process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
             }
         }
 

@@ -139,6 +139,42 @@ namespace LogConv.Tests
         }
 
         [Fact]
+        public void GenericSrxKeepsAWholeSerialNumberLogWhoseExchangeIsNoNumber()
+        {
+            using var clogconv = new Clogconv();
+            clogconv.Write("log.adi", Logs.Adif(2, "<contest_id:9>CQ-WPX-CW ", "srx", "123A"));
+
+            clogconv.Run("log.adi", "srx.adi", "-srx");
+
+            Assert.Equal(2, Count(clogconv.ReadAdif("srx.adi"), "<srx_string:4>123A <eor>"));
+        }
+
+        [Fact]
+        public void AdifTimeOffInTheMidnightHourIsKept()
+        {
+            using var clogconv = new Clogconv();
+            clogconv.Write("log.adi", Logs.Adif(1, "", "time_off", "0015"));
+
+            clogconv.Run("log.adi", "out.adi");
+
+            Assert.Contains("<time_off:6>001500", clogconv.ReadAdif("out.adi"));
+        }
+
+        [Fact]
+        public void AdifLastRecordWithoutEorIsConverted()
+        {
+            using var clogconv = new Clogconv();
+            string log = Logs.Adif(3, "");
+            clogconv.Write("log.adi", log.Substring(0, log.LastIndexOf("<eor>")));
+
+            clogconv.Run("log.adi", "out.adi");
+
+            string output = clogconv.ReadAdif("out.adi");
+            Assert.Equal(3, Count(output, "<eor>"));
+            Assert.Contains("<call:5>DL1AA <qso_date:8>20261128 <time_on:6>120200 <eor>", output);
+        }
+
+        [Fact]
         public void ExtrapolateFillsZonesStateAndContinent()
         {
             using var clogconv = new Clogconv();

@@ -492,7 +492,7 @@ namespace LogConv
 		/// Date and time parts are held here between fields, because qso_date, time_on and time_off
 		/// arrive as separate fields and are combined only when the record ends.
 		/// </summary>
-		private int day, month, tempYear, hours, minutes, seconds, offHours, offMinutes, offSeconds;
+		private int day, month, tempYear, hours, minutes, seconds, offHours = -1, offMinutes, offSeconds;
 
 		/// <summary>
 		/// Stores one field into qso, which is the log itself for header fields or a QSO for
@@ -774,9 +774,9 @@ namespace LogConv
 
 				QSO newQso = new QSO();
 
-				// A record ends at <eor>. At end of input, getNextField2 returns -1 rather than 0,
-				// so this loop keeps running with the last field it read.
-				while (fieldNameType != 0)
+				// A record ends at <eor>, or at end of input (-1), where the fields read so far make
+				// the last QSO.
+				while (fieldNameType > 0)
 				{
 					// store QSO info in log
 					StoreQSOInfo(newQso, type, fieldName, fieldValue, qsoSynonyms);
@@ -796,12 +796,12 @@ namespace LogConv
 				// the next.
 				tempYear = month = day = hours = minutes = seconds = 0;
 
-				// Since an offHours of 0 means "not given", a time_off in the midnight hour is not
-				// stored. The year 1901 holds only the time of day.
-				if (offHours > 0)
+				// An offHours of -1 means "not given". The year 1901 holds only the time of day.
+				if (offHours >= 0)
 				{
 					newQso.timeOff = new DateTime(1901, 1, 1, offHours, offMinutes, offSeconds);
-					offHours = offMinutes = offSeconds = 0;
+					offHours = -1;
+					offMinutes = offSeconds = 0;
 				}
 				qsos.Add(newQso);
 			}

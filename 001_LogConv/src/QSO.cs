@@ -358,13 +358,14 @@ namespace LogConv
             }
             if (rules.exchangeSerialNumber)
             {
-                // Only the first character is tested. The string must be non-empty and a whole
-                // integer, or indexing or Convert.ToInt32 throws.
-                if (ContestInformationReceived != null && Char.IsDigit(ContestInformationReceived[0]))
-                    SerialNumberReceived = Convert.ToInt32(ContestInformationReceived);
+                // A value that is not a whole number, such as "123A", leaves the serial number
+                // unset. An empty string throws on [0].
+                int serial;
+                if (ContestInformationReceived != null && Char.IsDigit(ContestInformationReceived[0]) && int.TryParse(ContestInformationReceived, out serial))
+                    SerialNumberReceived = serial;
 
-                if (ContestInformationSent != null && Char.IsDigit(ContestInformationSent[0]))
-                    SerialNumberSent = Convert.ToInt32(ContestInformationSent);
+                if (ContestInformationSent != null && Char.IsDigit(ContestInformationSent[0]) && int.TryParse(ContestInformationSent, out serial))
+                    SerialNumberSent = serial;
 
                 // If still 0, the running QSO number is used. ARI logs whose own callsign starts
                 // with 'I' are the exception. log.Callsign must be non-empty here.

@@ -429,14 +429,14 @@ namespace LogConv {
 				}
 			}
 			if (rules.exchangeSerialNumber) {
-				// Only the first character is tested, so a value such as "5NN" still reaches
-				// Convert.ToInt32 and throws FormatException. An empty string throws
-				// IndexOutOfRangeException on [0].
-				if ((ContestInformationReceived != null) && Char.IsDigit(ContestInformationReceived[0])) {
-					SerialNumberReceived = Convert.ToInt32(ContestInformationReceived);
+				// A value that is not a whole number, such as "5NN", leaves the serial number unset.
+				// An empty string throws IndexOutOfRangeException on [0].
+				int serial;
+				if ((ContestInformationReceived != null) && Char.IsDigit(ContestInformationReceived[0]) && int.TryParse(ContestInformationReceived, out serial)) {
+					SerialNumberReceived = serial;
 				}
-				if ((ContestInformationSent != null) && Char.IsDigit(ContestInformationSent[0])) {
-					SerialNumberSent = Convert.ToInt32(ContestInformationSent);
+				if ((ContestInformationSent != null) && Char.IsDigit(ContestInformationSent[0]) && int.TryParse(ContestInformationSent, out serial)) {
+					SerialNumberSent = serial;
 				}
 				if (SerialNumberSent == 0) {
 					// For ARI, a log whose callsign starts with 'I' keeps a zero sent serial
