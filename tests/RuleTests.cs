@@ -145,5 +145,28 @@ namespace LogConv.Tests
 
             Assert.Equal(expected, log.Contest);
         }
+
+        [Theory]
+        [InlineData("log.adi")]
+        [InlineData("log.cbr")]
+        [InlineData("log.bin")]
+        [InlineData("log.log")]
+        public void ReadersReleaseTheirFileOnceParsed(string name)
+        {
+            using var folder = new Clogconv();
+            if (name == "log.adi")
+                folder.Write(name, Logs.Adif(2, ""));
+            else if (name == "log.cbr")
+                folder.Write(name, "START-OF-LOG: 3.0\nCONTEST: CQ-WW-CW\nCALLSIGN: N0CALL\n" +
+                    "QSO: 14025 CW 2026-11-28 1200 N0CALL 599 05 K1ABC 599 05\nEND-OF-LOG:\n");
+            else if (name == "log.bin")
+                folder.Write(name, Logs.Ct(9, 2, 0));
+            else
+                folder.Write(name, Logs.Eqf(2, "CQ WW DX Contest - CW"));
+
+            LogFile.GetLogFile(folder.PathOf(name), true).parseLogFile(false);
+
+            using (new FileStream(folder.PathOf(name), FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+        }
     }
 }

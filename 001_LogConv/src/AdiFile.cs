@@ -805,6 +805,7 @@ namespace LogConv
 				}
 				qsos.Add(newQso);
 			}
+			textReader.Close();
 		}
 
 		/// <summary>

@@ -363,6 +363,7 @@ namespace LogConv
 
             if (fileStream.Position != fileStream.Length)
                 LogFile.logCallBack(LogLevelType.Warning, "Extra characters found at the end of the file have been ignored.");
+            binaryReader.Close();
 		}
         
         /// <summary>

@@ -1161,6 +1161,7 @@ namespace LogConv
         // Contact lines are not trimmed here. parseQSO trims after removing "QSO:".
         buffer = textReader.ReadLine();
       }
+      textReader.Close();
     }
 
 

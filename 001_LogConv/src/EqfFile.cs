@@ -284,6 +284,7 @@ namespace LogConv
             {
                 Console.WriteLine(x.Message); 
             }
+            this.textReader.Close();
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace LogConv {
 		// Variables
 		protected FileStream	fileStream;
 		/// <summary>
-		/// Subclasses open and own these streams. Nothing here closes them.
+		/// Subclasses open and own these streams, and close them once their QSOs are read.
 		/// </summary>
 		protected StreamReader	textReader;
 		protected StreamWriter	textWriter;
