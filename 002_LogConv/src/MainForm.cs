@@ -408,6 +408,7 @@ namespace LogConv
 				}
 				if (!goForBroke)
 					return;
+				messageList.Clear();
 				// Added directly rather than through WriteMessage, so these lines are not
 				// de-duplicated.
 				if (LogFile.DemoMode)
@@ -708,8 +709,12 @@ namespace LogConv
 				if (readme_file != null)
 				{
 					// Starting a document path opens it with the program associated with .htm
-					// files.
-					Process.Start(readme_file);
+					// files. Mono on Unix finds xdg-open for a document but never runs it, so it
+					// is started directly there.
+					if (Environment.OSVersion.Platform == PlatformID.Unix)
+						Process.Start("xdg-open", readme_file);
+					else
+						Process.Start(readme_file);
 
 				}
                 else

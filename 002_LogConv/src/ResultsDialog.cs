@@ -121,8 +121,9 @@ namespace LogConv
 		/// </summary>
 		private void ResultsDialog_Load(object sender, System.EventArgs e)
 		{
-			// Shows LicenseFile.Callsign whatever the demo state.
-			this.labelLicensee.Text = LicenseFile.Callsign;
+			// In demo mode the designer's "N/A" stays.
+			if (!LogFile.DemoMode)
+				this.labelLicensee.Text = LicenseFile.Callsign;
 			foreach (string msg in MainForm.messageList)
 			{
 				this.textResults.Text += msg + "\r\n";
