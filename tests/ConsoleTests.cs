@@ -175,6 +175,20 @@ namespace LogConv.Tests
         }
 
         [Fact]
+        public void AdifWithoutHeaderKeepsItsFirstRecordAsAQso()
+        {
+            using var clogconv = new Clogconv();
+            string log = Logs.Adif(2, "");
+            clogconv.Write("log.adi", log.Substring(log.IndexOf("<eoh>\n") + 6));
+
+            clogconv.Run("log.adi", "out.adi");
+
+            string output = clogconv.ReadAdif("out.adi");
+            Assert.Equal(2, Count(output, "<eor>"));
+            Assert.Contains("<eoh> <call:5>K1ABC <qso_date:8>20261128 <time_on:6>120000 <eor>", output);
+        }
+
+        [Fact]
         public void ExtrapolateFillsZonesStateAndContinent()
         {
             using var clogconv = new Clogconv();

@@ -285,13 +285,15 @@ namespace LogConv
 
 			bufferIndex = startFound;
 			// When a tag's closing '>' is not on the same line, the text of the tag is collected
-			// across the lines that follow.
+			// across the lines that follow. End of input inside the tag returns -1.
 			int rAngleIndex = stringBuffer.IndexOf(">", startFound);
 			while (rAngleIndex < 0)
 			{
 				tempStr += stringBuffer.Substring(startFound + 1);
 				startFound = -1;
 				stringBuffer = readBuffer();
+				if (stringBuffer == "")
+					return -1;
 				bufferIndex = 0;
 				rAngleIndex = stringBuffer.IndexOf(">", bufferIndex);
 			}
@@ -410,6 +412,8 @@ namespace LogConv
 				tempStr += stringBuffer.Substring(startFound + 1);
 				startFound = -1;
 				stringBuffer = readBuffer();
+				if (stringBuffer == "")
+					return FieldNameType.EndOfFile;
 				bufferIndex = 0;
 				rAngleIndex = stringBuffer.IndexOf(">", bufferIndex);
 			}
@@ -474,11 +478,13 @@ namespace LogConv
 			strFieldName = strFieldName.ToLower();
 			FieldNameType fieldNameType;
 			// The lookup is by value because adifFieldNames is keyed by the in-memory member name
-			// and holds the ADIF name as its value.
+			// and holds the ADIF name as its value. That member name is parsed as the
+			// FieldNameType of the same name.
 			if (adifFieldNames.ContainsValue(strFieldName))
 			{
 				int index = adifFieldNames.IndexOfValue(strFieldName);
-				fieldNameType = (FieldNameType)adifFieldNames.GetKey(index);
+				if (!Enum.TryParse((string)adifFieldNames.GetKey(index), out fieldNameType))
+					fieldNameType = FieldNameType.Unknown;
 			}
 			else
 			{
@@ -743,8 +749,12 @@ namespace LogConv
 			Type type = typeof(LogFile);
 
 			// Header fields are read until the first 0 or -1 result; all of them are stored on the
-			// log itself.
-			int fieldNameType = getNextField2(ref fieldName, ref fieldValue);
+			// log itself. A file with no <eoh> before its first <eor> has no header: it starts
+			// with its first record.
+			string text = File.ReadAllText(fileName).ToLower();
+			int eohIndex = text.IndexOf("<eoh>"), eorIndex = text.IndexOf("<eor>");
+			bool noHeader = (eohIndex < 0) || ((eorIndex >= 0) && (eorIndex < eohIndex));
+			int fieldNameType = noHeader ? 0 : getNextField2(ref fieldName, ref fieldValue);
 			while (fieldNameType > 0)
 			{
 				// store info in log
@@ -1148,17 +1158,24 @@ namespace LogConv
 			// before the first record is written.
 			strOutput.Append("<programid:7>LogConv <programversion:4>2.16");
 			strOutput.Append("\r\n<adif_ver:4>2.00");
-			textWriter.WriteLine(strOutput.ToString());
-			textWriter.Flush();
-
-			serializeObject(this);
-
-			for (int i = 0; i < qsos.Count; i++)
+			// The file is closed also when a band or contest with no ADIF name stops the write.
+			try
 			{
-				serializeQso((QSO)qsos[i]);
+				textWriter.WriteLine(strOutput.ToString());
+				textWriter.Flush();
+
+				serializeObject(this);
+
+				for (int i = 0; i < qsos.Count; i++)
+				{
+					serializeQso((QSO)qsos[i]);
+				}
+				textWriter.Flush();
 			}
-			textWriter.Flush();
-			fileStream.Close();
+			finally
+			{
+				fileStream.Close();
+			}
 		}
 	}
 }
