@@ -47,6 +47,22 @@ namespace LogConv.Tests
             Assert.Equal(3, Count(output, "<eor>"));
         }
 
+        [Theory]
+        [InlineData(2, "12___", "<srx:2>12")]   // CQ WPX: a serial padded with underscores
+        [InlineData(13, "1A", "<qth:2>1A")]     // IARU: an exchange that is no zone
+        public void ReadsACtExchangeThatIsNoPlainNumber(byte contest, string exchange, string expected)
+        {
+            using var clogconv = new Clogconv();
+            clogconv.Write("log.bin", Logs.Ct(9, 2, 0, contest, exchange));
+
+            clogconv.Run("log.bin", "log.adi");
+
+            string output = clogconv.ReadAdif("log.adi");
+            Assert.Equal(2, Count(output, "<eor>"));
+            Assert.Contains("<call:5>K1ABC <qso_date:8>20261128 <time_on:6>120000 <band:3>20m <mode:2>CW <rst_sent:3>599 <rst_rcvd:3>599 ", output);
+            Assert.Contains(expected, output);
+        }
+
         [Fact]
         public void ReadsTrLogDat()
         {
@@ -186,6 +202,23 @@ namespace LogConv.Tests
             string output = clogconv.ReadAdif("out.adi");
             Assert.Equal(2, Count(output, "<eor>"));
             Assert.Contains("<eoh> <call:5>K1ABC <qso_date:8>20261128 <time_on:6>120000 <eor>", output);
+        }
+
+        [Theory]
+        [InlineData("CQ-WPX-CW", "srx_string", "", "<call:5>K1ABC")]
+        [InlineData("ARRL-SS-CW", "srx_string", "ENY", "<srx_string:3>ENY")]
+        [InlineData("ARRL-RTTY", "srx_string", "12A", "<qth:3>12A")]
+        [InlineData("IARU-HF", "qth", "28X", "<qth:3>28X")]
+        public void ExchangeThatIsNoSerialOrZoneIsKept(string contestId, string field, string value, string expected)
+        {
+            using var clogconv = new Clogconv();
+            clogconv.Write("log.adi", Logs.Adif(2, "", "contest_id", contestId, field, value));
+
+            clogconv.Run("log.adi", "out.adi");
+
+            string output = clogconv.ReadAdif("out.adi");
+            Assert.Equal(2, Count(output, "<eor>"));
+            Assert.Contains(expected, output);
         }
 
         [Fact]

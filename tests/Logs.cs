@@ -29,15 +29,16 @@ namespace LogConv.Tests
 
         public static string Field(string name, string value) => "<" + name + ":" + value.Length + ">" + value + " ";
 
-        /// <summary>A CT .bin log of the CQWW contest: 4096-byte header, one record per QSO on 20 m CW, then tail bytes.</summary>
-        public static byte[] Ct(int version, int count, int tail)
+        /// <summary>A CT .bin log, by default of the CQWW contest (code 0) with received zones 14, 15, ...: 4096-byte header,
+        /// one record per QSO on 20 m CW, then tail bytes.</summary>
+        public static byte[] Ct(int version, int count, int tail, byte contest = 0, params string[] exchanges)
         {
             var stream = new MemoryStream();
             var header = new byte[4096];
             Put(header, 0, "CT");
             Put(header, 32, "CT " + version + ".05");
             Put(header, 48, "N0CALL");
-            header[256] = 0;      // contest: CQWW
+            header[256] = contest;
             header[258] = 0;      // category: single op
             Put(header, 500, "4"); // our CQ zone
             header[858] = 1;      // times are UTC
@@ -46,7 +47,7 @@ namespace LogConv.Tests
             {
                 var record = new byte[version == 10 ? 64 : 50];
                 Put(record, 0, Calls[i]);
-                Put(record, 16, (14 + i).ToString());   // received zone
+                Put(record, 16, i < exchanges.Length ? exchanges[i] : (14 + i).ToString());   // received exchange
                 record[24] = 4;                          // band: 20 m
                 record[25] = 1;                          // mode: CW
                 BitConverter.GetBytes((ushort)599).CopyTo(record, 28);

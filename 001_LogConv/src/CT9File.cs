@@ -423,11 +423,13 @@ namespace LogConv
 
 					case "ITUZone":
 						// Letters here mean a location rather than a zone number, so the text goes
-						// to Qth instead.
+						// to Qth instead. Text that is no whole number, such as "1A", stays in
+						// _ContestInformationReceived.
+						int zone;
 						if (Char.IsLetter(temp, 0)) //ARRL DX WVE Hack
 							q.Qth = q._ContestInformationReceived;
-						else
-							q.ITUZone = Convert.ToInt32(q._ContestInformationReceived);
+						else if (int.TryParse(q._ContestInformationReceived, out zone))
+							q.ITUZone = zone;
 						break;
 
 					case "TransmitterPowerReceived": // general guess work for ARRL Rosewell contest off of temp/extraField stuff.
@@ -443,10 +445,11 @@ namespace LogConv
 						break;
 				}
 
-				// A serial number is taken only when the exchange starts with a digit; Convert
-				// throws on trailing non-digits.
-				if (rules.exchangeSerialNumber && Char.IsDigit(temp[0]))
-					q.SerialNumberReceived = Convert.ToInt32(temp);
+				// A serial number is taken only when the exchange, with its underscore padding
+				// trimmed, is a whole number; "12___" gives 12, and "12A" leaves it unset.
+				int serial;
+				if (rules.exchangeSerialNumber && Char.IsDigit(temp[0]) && int.TryParse(q._ContestInformationReceived, out serial))
+					q.SerialNumberReceived = serial;
 			}
 
 			temp = getString(3, false); //band identifier

@@ -358,13 +358,13 @@ namespace LogConv
             }
             if (rules.exchangeSerialNumber)
             {
-                // A value that is not a whole number, such as "123A", leaves the serial number
-                // unset. An empty string throws on [0].
+                // A value that is not a whole number, such as "123A", or an empty one leaves the
+                // serial number unset.
                 int serial;
-                if (ContestInformationReceived != null && Char.IsDigit(ContestInformationReceived[0]) && int.TryParse(ContestInformationReceived, out serial))
+                if (!String.IsNullOrEmpty(ContestInformationReceived) && Char.IsDigit(ContestInformationReceived[0]) && int.TryParse(ContestInformationReceived, out serial))
                     SerialNumberReceived = serial;
 
-                if (ContestInformationSent != null && Char.IsDigit(ContestInformationSent[0]) && int.TryParse(ContestInformationSent, out serial))
+                if (!String.IsNullOrEmpty(ContestInformationSent) && Char.IsDigit(ContestInformationSent[0]) && int.TryParse(ContestInformationSent, out serial))
                     SerialNumberSent = serial;
 
                 // If still 0, the running QSO number is used. ARI logs whose own callsign starts
@@ -446,16 +446,17 @@ namespace LogConv
                     break;
                 case ContestType.ARRL_RTTY:
                     {
-                        // A leading digit means a serial. Otherwise the text is a state, a
+                        // A whole number is a serial. Otherwise the text is a state, a
                         // province, or else a section kept in Qth. The field is cleared in every
                         // branch.
-                        if (ContestInformationReceived != null)
+                        if (!String.IsNullOrEmpty(ContestInformationReceived))
                         {
                             // Section can be a state.
-                            if (Char.IsDigit(ContestInformationReceived[0]))
+                            int serial;
+                            if (Char.IsDigit(ContestInformationReceived[0]) && int.TryParse(ContestInformationReceived, out serial))
                             {
                                 if (SerialNumberReceived == 0)
-                                    SerialNumberReceived = Convert.ToInt32(ContestInformationReceived);
+                                    SerialNumberReceived = serial;
                             }
                             else if (Enum.IsDefined(typeof(StateType), ContestInformationReceived.ToUpper()))
                                 State = (StateType)Enum.Parse(typeof(StateType), ContestInformationReceived.ToUpper());
@@ -483,13 +484,14 @@ namespace LogConv
                     }
                 case ContestType.ARRL_SS:
                     {
-                        // Convert.ToInt32 turns a null ContestInformationReceived into 0 and
-                        // throws on non-numeric text.
+                        // A received exchange that is a whole number becomes the serial; other
+                        // text stays where it is.
                         if (SerialNumberSent == 0)
                             SerialNumberSent = QsoNum;
-                        if (SerialNumberReceived == 0)
+                        int serial;
+                        if (SerialNumberReceived == 0 && int.TryParse(ContestInformationReceived, out serial))
                         {
-                            SerialNumberReceived = Convert.ToInt32(ContestInformationReceived);
+                            SerialNumberReceived = serial;
                             ContestInformationReceived = null;
                         }
                         LogFile.ExtrapolationEngine.GetARRLSection(this);
@@ -600,18 +602,20 @@ namespace LogConv
                 case ContestType.IARU:
                     {
                         // With the second received slot empty, it is built from ITUZone, then
-                        // Zone, then a numeric Qth; a zone takes priority over Qth text. Otherwise
-                        // the slot is parsed back into ITUZone or Qth.
+                        // Zone, then a Qth that is a whole number; a zone takes priority over Qth
+                        // text. Otherwise the slot is parsed back into ITUZone, when it is a whole
+                        // number, or Qth.
+                        int zone;
                         if (_ContestInformationReceived == null)
                         {
                             if (ITUZone == 0)
                             {
                                 if (Zone > 0)
                                     ITUZone = Zone;
-                                else if (Qth != null)
+                                else if (!String.IsNullOrEmpty(Qth))
                                 {
-                                    if (Char.IsDigit(Qth[0]))
-                                        ITUZone = Convert.ToInt32(Qth);
+                                    if (Char.IsDigit(Qth[0]) && int.TryParse(Qth, out zone))
+                                        ITUZone = zone;
                                 }
                             }
                             if (ITUZone > 0)
@@ -620,8 +624,8 @@ namespace LogConv
                                 _ContestInformationReceived = Qth;
 
                         }
-                        else if (Char.IsDigit(_ContestInformationReceived[0]))
-                            ITUZone = Convert.ToInt32(_ContestInformationReceived);
+                        else if (Char.IsDigit(_ContestInformationReceived[0]) && int.TryParse(_ContestInformationReceived, out zone))
+                            ITUZone = zone;
                         else
                             Qth = _ContestInformationReceived;
                         // Cleared for IARU even when the serial fallback above filled

@@ -429,13 +429,13 @@ namespace LogConv {
 				}
 			}
 			if (rules.exchangeSerialNumber) {
-				// A value that is not a whole number, such as "5NN", leaves the serial number unset.
-				// An empty string throws IndexOutOfRangeException on [0].
+				// A value that is not a whole number, such as "5NN", or an empty one leaves the serial
+				// number unset.
 				int serial;
-				if ((ContestInformationReceived != null) && Char.IsDigit(ContestInformationReceived[0]) && int.TryParse(ContestInformationReceived, out serial)) {
+				if (!String.IsNullOrEmpty(ContestInformationReceived) && Char.IsDigit(ContestInformationReceived[0]) && int.TryParse(ContestInformationReceived, out serial)) {
 					SerialNumberReceived = serial;
 				}
-				if ((ContestInformationSent != null) && Char.IsDigit(ContestInformationSent[0]) && int.TryParse(ContestInformationSent, out serial)) {
+				if (!String.IsNullOrEmpty(ContestInformationSent) && Char.IsDigit(ContestInformationSent[0]) && int.TryParse(ContestInformationSent, out serial)) {
 					SerialNumberSent = serial;
 				}
 				if (SerialNumberSent == 0) {
@@ -504,10 +504,12 @@ namespace LogConv {
 
 				case ContestType.ARRL_RTTY: {
 					// exchange can be a serial number or any of ARRL section, country, and/or state/province (I will allow anything)
-					if (ContestInformationReceived != null) {		  				// This field (usually) has the ARRL section or serial number
-						if (Char.IsDigit(ContestInformationReceived[0])) {
+					if (!String.IsNullOrEmpty(ContestInformationReceived)) {		  				// This field (usually) has the ARRL section or serial number
+						// A serial is a whole number; other text is sorted below.
+						int serial;
+						if (Char.IsDigit(ContestInformationReceived[0]) && int.TryParse(ContestInformationReceived, out serial)) {
 							if (SerialNumberReceived == 0) {
-								SerialNumberReceived = Convert.ToInt32(ContestInformationReceived);
+								SerialNumberReceived = serial;
 							}
 						} 
 						else {
@@ -552,11 +554,11 @@ namespace LogConv {
 						SerialNumberSent = QsoNum;
 					}
 
-					// If we have a serial number from them, grab it
-					if (SerialNumberReceived == 0) {
-						// This has no null or format guard: a null value gives 0, while
-						// non-numeric text throws.
-						SerialNumberReceived = Convert.ToInt32(ContestInformationReceived);
+					// If we have a serial number from them, grab it; text that is no whole number
+					// stays where it is.
+					int serial;
+					if ((SerialNumberReceived == 0) && int.TryParse(ContestInformationReceived, out serial)) {
+						SerialNumberReceived = serial;
 						ContestInformationReceived = null;
 					}
 
@@ -658,15 +660,16 @@ namespace LogConv {
 
 				case ContestType.IARU: {
 					// If no alternate exchange exists, one is built from the ITU zone, then Zone,
-					// then a numeric QTH. Otherwise the existing alternate exchange is parsed back
-					// into ITUZone or QTH.
+					// then a QTH that is a whole number. Otherwise the existing alternate exchange
+					// is parsed back into ITUZone, when it is a whole number, or QTH.
+					int zone;
 					if (_ContestInformationReceived == null) {
 						if (ITUZone == 0) {
 							if (Zone > 0) {
 								ITUZone = Zone;
 							}
-							else if ((Qth != null) && Char.IsDigit(Qth[0])) {
-								ITUZone = Convert.ToInt32(Qth);
+							else if (!String.IsNullOrEmpty(Qth) && Char.IsDigit(Qth[0]) && int.TryParse(Qth, out zone)) {
+								ITUZone = zone;
 							}
 						}
 						if (ITUZone > 0) {
@@ -675,8 +678,8 @@ namespace LogConv {
 						else if (Qth != null) {
 							_ContestInformationReceived = Qth;
 						}
-					} else if (Char.IsDigit(_ContestInformationReceived[0])) {
-						ITUZone = Convert.ToInt32(_ContestInformationReceived);
+					} else if (Char.IsDigit(_ContestInformationReceived[0]) && int.TryParse(_ContestInformationReceived, out zone)) {
+						ITUZone = zone;
 					} else {
 						Qth = _ContestInformationReceived;
 					}
