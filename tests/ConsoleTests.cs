@@ -64,6 +64,16 @@ namespace LogConv.Tests
         }
 
         [Fact]
+        public void ConvertsALogWithNoQsos()
+        {
+            using var clogconv = new Clogconv();
+            clogconv.Write("log.bin", Logs.Ct(9, 0, 0));
+
+            Assert.Contains("Finished converting 0 QSO's", clogconv.Run("log.bin", "log.adi"));
+            Assert.EndsWith("<contest_id:4>CQWW <app_logconv_category_power:4>High <my_cq_zone:1>4 <eoh> ", clogconv.ReadAdif("log.adi"));
+        }
+
+        [Fact]
         public void ReadsTrLogDat()
         {
             using var clogconv = new Clogconv();

@@ -112,11 +112,11 @@ namespace LogConv
         public string ClubName;
 
         /// <summary>
-        /// This property reads and writes the "my_country" entry in Fields, so setting Continent
-        /// and setting that extra field change the same value.
+        /// This property reads and writes the "cont" entry in Fields, where AdiFile keeps a header
+        /// cont field, as LogFile has no Continent field of its own.
         /// </summary>
         [AdifField("cont")]
-        public string Continent { get { return GetField("my_country"); } set { AddField("my_country", value); } }
+        public string Continent { get { return GetField("cont"); } set { AddField("cont", value); } }
         [AdifField("app_logconv_zone")]
         public string zone;
 
@@ -352,8 +352,8 @@ namespace LogConv
                 // Only up to 2000 bytes are read into the 2048-byte buffer; unread bytes stay zero
                 // and decode as NUL characters after the text.
                 fs.Read(headerBytes, 0, 2000);
-                // Lowercased so the text checks below match any letter case; the checks for an
-                // uppercase 'O' or 'Z' can therefore never match.
+                // Lowercased so the text checks below match any letter case; they compare with
+                // lowercase letters.
                 header = Encoding.UTF8.GetString(headerBytes).ToLower();
                 fs.Close();
             }
@@ -388,11 +388,11 @@ namespace LogConv
                 //  DX Info Center
                 } else if (header.IndexOf("band    date    time  qso#  call") != -1) {
                     fileType = LogFileType.DAT;
-                } else if ((extension == ".dat") && (header[0] == 'O')) {
+                } else if ((extension == ".dat") && (header[0] == 'o')) {
                     fileType = LogFileType.DXINFO;
                 //  DX Cluster
                 } else if ((extension == ".dat") && (Char.IsDigit(header[0]) && (header[25] == '-') &&
-                            (header[39] == 'Z'))) {
+                            (header[39] == 'z'))) {
                     fileType = LogFileType.DXCLUS;
                 //  WRTC or ARRL Travel Log
                 } else if (extension == ".log") {
@@ -436,7 +436,8 @@ namespace LogConv
         {
             ContestType myContest = ContestType.Unknown;
 
-            if (Enum.IsDefined(typeof(ContestType), ContestName))
+            // The names are upper case (Unknown aside), so the name is matched in any case.
+            if (Enum.IsDefined(typeof(ContestType), ContestName.ToUpper()))
             {
                 myContest = (ContestType)Enum.Parse(typeof(ContestType), ContestName, true);
             }
@@ -497,6 +498,9 @@ namespace LogConv
 
             // Parsing the headers, derived from LogFile class
             this.parseFile();
+            // A log with no QSOs has nothing to number, shift or normalize.
+            if (qsos.Count == 0)
+                return;
 
             // Parsing the QSO's, derived from LogFile class
             QSO previousQso = (QSO)qsos[0];
@@ -563,16 +567,12 @@ namespace LogConv
         // Output methods
         internal virtual void Serialize()
         {
-            try
+            // The log is written as XML to its file. Any exception resulting from writing is an
+            // actual bug and not a mishap from the user side, and reaches the caller.
+            XmlSerializer mySerializer = new XmlSerializer(typeof(LogFile));
+            using (StreamWriter myWriter = new StreamWriter(fileName))
             {
-                StringWriter myWriter = new StringWriter();
-                XmlSerializer mySerializer = new XmlSerializer(typeof(LogFile));
                 mySerializer.Serialize(myWriter, this);
-            }
-            // Any exceptions resulting from writing are actual bugs and not mishaps from the user side 
-            catch(Exception e)
-            {
-                Console.WriteLine(e.Message);
             }
         }
 
