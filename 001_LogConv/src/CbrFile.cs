@@ -847,14 +847,22 @@ namespace LogConv
         }
       }
 
-      for (int i = 0; i < qsos.Count; i++)
+      // The file is closed also when a contact with a band or mode Cabrillo lacks stops the
+      // write.
+      try
       {
-        this.serializeQso((QSO)this.qsos[i]);
-      }
+        for (int i = 0; i < qsos.Count; i++)
+        {
+          this.serializeQso((QSO)this.qsos[i]);
+        }
 
-      textWriter.WriteLine("END-OF-LOG:");
-      textWriter.Flush();
-      f.Close();
+        textWriter.WriteLine("END-OF-LOG:");
+        textWriter.Flush();
+      }
+      finally
+      {
+        f.Close();
+      }
     }
 
 
@@ -887,13 +895,13 @@ namespace LogConv
       xmlConfig.Load(new StringReader(CBRConfigXMLWorker.ToString()));
       textReader = new StreamReader(fileName, System.Text.Encoding.ASCII);
       // Header lines are trimmed. Blank lines and keys with an empty value are skipped, and a
-      // non-blank line with no colon is an error.
-      buffer = textReader.ReadLine().Trim();
-      while (buffer.IndexOf("QSO:") == -1)
+      // non-blank line with no colon is an error. The end of the file (null) ends the header.
+      buffer = textReader.ReadLine()?.Trim();
+      while (buffer != null && buffer.IndexOf("QSO:") == -1)
       {
         if (buffer == "")
         {
-          buffer = textReader.ReadLine().Trim();
+          buffer = textReader.ReadLine()?.Trim();
           continue;
         }
         index = buffer.IndexOf(':');
@@ -908,7 +916,7 @@ namespace LogConv
         strValue = buffer.Substring(index + 1).Trim();
         if (String.IsNullOrEmpty(strValue))
         {
-          buffer = textReader.ReadLine().Trim();
+          buffer = textReader.ReadLine()?.Trim();
           continue;
         }
         switch (strKey)
@@ -1148,13 +1156,13 @@ namespace LogConv
             // nothing left to do
             return;
         }
-        buffer = textReader.ReadLine().Trim();
+        buffer = textReader.ReadLine()?.Trim();
       }
 
       // FieldCount is the number of contest fields minus one. parseQSO uses it to accept lines
-      // that end in a lone "?".
+      // that end in a lone "?". A file that ends without END-OF-LOG: ends the contacts too.
       FieldCount = QSOFieldArray.Length - 1;
-      while (buffer.IndexOf("END-OF-LOG:") == -1)
+      while (buffer != null && buffer.IndexOf("END-OF-LOG:") == -1)
       {
         QSO tempQSO = parseQSO(buffer);
         qsos.Add(tempQSO);
@@ -1231,7 +1239,7 @@ namespace LogConv
         // Columns 0-4 are the fixed Band, Freq, Mode, Date and TimeOn columns. Column i therefore
         // maps to QSOFieldArray[i - 5]. A token equal to the field's NoValue marker is read back
         // as "no value".
-        if ((i > 5) && (QSOFieldArray[i - 5].NoValue != null) && (QSOFieldArray[i - 5].NoValue == (string)column.fieldValue))
+        if ((i >= 5) && (QSOFieldArray[i - 5].NoValue != null) && (QSOFieldArray[i - 5].NoValue == (string)column.fieldValue))
         {
           column.fieldValue = null;
         }
