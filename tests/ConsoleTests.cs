@@ -105,6 +105,18 @@ namespace LogConv.Tests
             Assert.Equal(3, Count(output, "<mode:2>CW <rst_sent:3>599 <rst_rcvd:3>599"));
         }
 
+        [Fact]
+        public void LogEqfLineThatCannotBeReadStopsTheConversion()
+        {
+            using var clogconv = new Clogconv();
+            string[] lines = Logs.Eqf(3, "CQ WW DX Contest - CW").Split('\n');
+            lines[1] = lines[1].Substring(0, 195) + "XX" + lines[1].Substring(197);
+            clogconv.Write("log.log", string.Join("\n", lines));
+
+            Assert.Contains("Invalid mode identifier encountered: XX", clogconv.Run("log.log", "log.adi"));
+            Assert.False(System.IO.File.Exists(clogconv.PathOf("log.adi")));
+        }
+
         [Theory]
         [InlineData("out.bin", "Output to CT .bin files not supported.")]
         [InlineData("out.dat", "Output to TR Log .dat files not supported.")]

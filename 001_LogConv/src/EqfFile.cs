@@ -280,11 +280,12 @@ namespace LogConv
                     this.buffer = this.textReader.ReadLine();
                 } while (this.buffer != null);
             }
-            catch (Exception x)
+            // A line that cannot be parsed stops the read, and its error reaches the caller, so a
+            // part of the log is never converted as if it were the whole.
+            finally
             {
-                Console.WriteLine(x.Message); 
+                this.textReader.Close();
             }
-            this.textReader.Close();
         }
 
         /// <summary>
