@@ -89,8 +89,9 @@ namespace LogConv
 
                 // Display elapsed time
                 TimeSpan elapsedTime = DateTime.Now - startTime;
+                // A conversion within the clock's resolution takes no time, and gets no rate.
                 Console.WriteLine("\n\rFinished converting " + sourceFile.qsos.Count + " QSO's in " + elapsedTime.TotalSeconds + " seconds. (" +
-                    (int)(sourceFile.qsos.Count/elapsedTime.TotalSeconds) + " per second)");
+                    (elapsedTime.TotalSeconds > 0 ? (int)(sourceFile.qsos.Count/elapsedTime.TotalSeconds) : 0) + " per second)");
             }
 
             catch (System.Exception Ex)

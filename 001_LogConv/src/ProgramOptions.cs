@@ -14,9 +14,9 @@ namespace LogConv
         {
             bool returnValue = true;
 
-            // We shouldn't ever get here unless Main fails its argument checks
-            if (args.Length == 0 || (args.Length == 1 && 
-                (args[0] == "-h" || args[0] == "/h" || args[0] == "-?" || args[0] == "/?")))
+            // We shouldn't ever get here unless Main fails its argument checks. Without both
+            // file names, as with -h, /h, -? or /? alone, the options are shown.
+            if (args.Length < 2)
             {
                 ShowOptions();
                 return false;
@@ -51,13 +51,13 @@ namespace LogConv
                                 }
                                 else
                                 {
-                                    // Takes the next argument as the contest and skips it; a "-c"
-                                    // at the end of the line throws out of range.
-                                    contestString = args[++i];
+                                    // Takes the next argument as the contest and skips it.
+                                    if (i + 1 == args.Length)
+                                        throw new Exception("No contest given after " + args[i]);
+                                    contestString = args[++i].ToUpper();
                                 }
 
-                                // The name is upper-cased only in the "-cNAME" form; a separate
-                                // "-c name" must already match the enum's case.
+                                // The name is upper-cased in both forms, "-cNAME" and "-c name".
                                 if (Enum.IsDefined(typeof(ContestType), contestString))
                                 {
                                     ContestOverride = (ContestType)Enum.Parse(typeof(ContestType), contestString, true);
