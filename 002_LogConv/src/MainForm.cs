@@ -455,11 +455,12 @@ namespace LogConv
 				Out.Serialize();
 				TimeSpan ExecTime = DateTime.Now - StartTime;
 				// The rate is truncated to an int. For example, 500 QSOs in 0.25 s gives 2000 per
-				// second.
-				messageList.Add("Finished converting " + In.qsos.Count + " QSO's in " + ExecTime.TotalSeconds + " seconds (" + (int)(In.qsos.Count / ExecTime.TotalSeconds) + " per second).");
+				// second. A conversion within the clock's resolution takes no time, and gets no rate.
+				messageList.Add("Finished converting " + In.qsos.Count + " QSO's in " + ExecTime.TotalSeconds + " seconds (" + (ExecTime.TotalSeconds > 0 ? (int)(In.qsos.Count / ExecTime.TotalSeconds) : 0) + " per second).");
 				
 				ResultsDialog ResultsDlg = new ResultsDialog();
 				ResultsDlg.ShowDialog();
+				ResultsDlg.Dispose();
 				// Reset so the next input file again proposes an output name.
 				UserSuppliedOutputPath = false;
 			}
