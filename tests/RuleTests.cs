@@ -129,6 +129,17 @@ namespace LogConv.Tests
             Assert.Equal(qthLeft, qso.Qth);
         }
 
+        [Fact]
+        public void ExtrapolateTakesAProvinceFromTheGrid()
+        {
+            var data = new ExtrapolationData { States = new[] { new ExtrapolationData.EntityType { Value = "ON", Grids = "FN03" } } };
+            var qso = new QSO { GridSquare = "FN03" };
+
+            data.Extrapolate(qso);
+
+            Assert.Equal(VEProvinceType.ON, qso.State);
+        }
+
         [Theory]
         [InlineData("SS", ContestType.ARRL_SS)]
         [InlineData("ARRL-SS-CW", ContestType.ARRL_SS)]

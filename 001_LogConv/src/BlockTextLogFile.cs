@@ -28,14 +28,14 @@ class BlockTextLogFile : TextLogFile
     public string readBuffer()
     {
         char[] newCharBuffer = new char[bufferSize];                    // make a new buffer (using char[] so String object is a bit faster because it builds it from char[])
-        int iLenRead = textReader.ReadBlock(newCharBuffer, iCurrChar, bufferSize);    // read new buffer into array
+        int iLenRead = textReader.ReadBlock(newCharBuffer, iCurrChar, bufferSize - iCurrChar);    // read new buffer into array, from iCurrChar on
 
         // Zero chars read means end of input, giving an empty string. Otherwise the string is cut
-        // to the count read, dropping the unfilled tail of the array.
+        // to the chars read, dropping the unfilled parts of the array.
         if(iLenRead == 0)
             return "";
         else
-            return new string(newCharBuffer).Substring(0, iLenRead);
+            return new string(newCharBuffer).Substring(iCurrChar, iLenRead);
     }
 }
 }

@@ -17,11 +17,10 @@ namespace LogConv
 
 		public CtyDatFile(string newFileName)
 		{
+            // An error opening or reading the file reaches the caller; the file is closed either
+            // way.
             try
             {
-                // The path argument is replaced by a fixed path, so the passed file name is never
-                // used.
-                newFileName = @"c:\temp\cty.dat";
 				this.textReader = new StreamReader(newFileName, System.Text.Encoding.ASCII);
 				string line = null;
                 line = textReader.ReadLine();
@@ -30,8 +29,10 @@ namespace LogConv
                     line = textReader.ReadLine();
 				}
 			}
-			catch (Exception)
+			finally
 			{
+				if (this.textReader != null)
+					this.textReader.Close();
 			}
 		}
     }

@@ -264,7 +264,14 @@ namespace LogConv
                     field_value = this.GetExtrapolatedValue(this.States, "Grids", orig.GridSquare);
                     if (field_value != null)
                     {
-                        orig.State = (StateType)Enum.Parse(typeof(StateType), field_value.ToUpper());
+                        if (Enum.IsDefined(typeof(StateType), field_value.ToUpper()))
+                        {
+                            orig.State = (StateType)Enum.Parse(typeof(StateType), field_value.ToUpper());
+                        }
+                        else if (Enum.IsDefined(typeof(VEProvinceType), field_value.ToUpper()))
+                        {
+                            orig.State = (VEProvinceType)Enum.Parse(typeof(VEProvinceType), field_value.ToUpper());
+                        }
                     }
                 }
             }

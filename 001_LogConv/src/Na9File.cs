@@ -24,14 +24,14 @@ namespace LogConv
             // the 12-byte call at fixed offsets.
             Na9Header = binaryReader.ReadBytes(800);
 
-            Callsign = BitConverter.ToString(Na9Header, 0, NA9_CALL_SIZE);
-            MyName = BitConverter.ToString(Na9Header, NA9_CALL_SIZE, 30);
-            MyStreet = BitConverter.ToString(Na9Header, (NA9_CALL_SIZE + 30), 30);
-            MyCity = BitConverter.ToString(Na9Header, (NA9_CALL_SIZE + 60), 30);
-            MyState = BitConverter.ToString(Na9Header, (NA9_CALL_SIZE + 90), 30);
-            MyPostalCode = BitConverter.ToString(Na9Header, (NA9_CALL_SIZE + 120), 5);
+            Callsign = System.Text.Encoding.ASCII.GetString(Na9Header, 0, NA9_CALL_SIZE);
+            MyName = System.Text.Encoding.ASCII.GetString(Na9Header, NA9_CALL_SIZE, 30);
+            MyStreet = System.Text.Encoding.ASCII.GetString(Na9Header, (NA9_CALL_SIZE + 30), 30);
+            MyCity = System.Text.Encoding.ASCII.GetString(Na9Header, (NA9_CALL_SIZE + 60), 30);
+            MyState = System.Text.Encoding.ASCII.GetString(Na9Header, (NA9_CALL_SIZE + 90), 30);
+            MyPostalCode = System.Text.Encoding.ASCII.GetString(Na9Header, (NA9_CALL_SIZE + 120), 5);
             BitConverter.ToChar(Na9Header, (NA9_CALL_SIZE + 125));
-            ClubName = BitConverter.ToString(Na9Header, (NA9_CALL_SIZE + 126), 30);
+            ClubName = System.Text.Encoding.ASCII.GetString(Na9Header, (NA9_CALL_SIZE + 126), 30);
 
         }
     }

@@ -29,8 +29,8 @@ namespace LogConv
             char[] buffer = new char[bufferSize];
 
             // ReadBlock keeps reading until the requested count is filled or the stream ends, so a
-            // count below the buffer size means end of file.
-            int cchars = textReader.ReadBlock(buffer, iCurrChar, bufferSize);
+            // count below the room left after iCurrChar means end of file.
+            int cchars = textReader.ReadBlock(buffer, iCurrChar, bufferSize - iCurrChar);
 
             if (cchars == 0)
             {
@@ -38,9 +38,9 @@ namespace LogConv
                 return "";
             }
 
-            // The array holds a full megabyte, so trim to the chars read: 300 chars read gives a
-            // 300-char string.
-            return new string(buffer).Substring(0, cchars);
+            // The array holds a full megabyte, so trim to the chars read from iCurrChar on: 300
+            // chars read gives a 300-char string.
+            return new string(buffer).Substring(iCurrChar, cchars);
         }
     }
 }
