@@ -50,6 +50,7 @@ namespace LogConv.Tests
         [Theory]
         [InlineData(2, "12___", "<srx:2>12")]   // CQ WPX: a serial padded with underscores
         [InlineData(13, "1A", "<qth:2>1A")]     // IARU: an exchange that is no zone
+        [InlineData(13, "_____", "<rst_rcvd:3>599 <eor>")]   // IARU: an exchange that is only padding
         public void ReadsACtExchangeThatIsNoPlainNumber(byte contest, string exchange, string expected)
         {
             using var clogconv = new Clogconv();

@@ -606,7 +606,7 @@ namespace LogConv
                         // text. Otherwise the slot is parsed back into ITUZone, when it is a whole
                         // number, or Qth.
                         int zone;
-                        if (_ContestInformationReceived == null)
+                        if (String.IsNullOrEmpty(_ContestInformationReceived))
                         {
                             if (ITUZone == 0)
                             {

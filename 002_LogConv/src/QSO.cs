@@ -663,7 +663,7 @@ namespace LogConv {
 					// then a QTH that is a whole number. Otherwise the existing alternate exchange
 					// is parsed back into ITUZone, when it is a whole number, or QTH.
 					int zone;
-					if (_ContestInformationReceived == null) {
+					if (String.IsNullOrEmpty(_ContestInformationReceived)) {
 						if (ITUZone == 0) {
 							if (Zone > 0) {
 								ITUZone = Zone;
