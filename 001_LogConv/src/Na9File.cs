@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 
 namespace LogConv
 {
@@ -24,14 +25,14 @@ namespace LogConv
             // the 12-byte call at fixed offsets.
             Na9Header = binaryReader.ReadBytes(800);
 
-            Callsign = System.Text.Encoding.ASCII.GetString(Na9Header, 0, NA9_CALL_SIZE);
-            MyName = System.Text.Encoding.ASCII.GetString(Na9Header, NA9_CALL_SIZE, 30);
-            MyStreet = System.Text.Encoding.ASCII.GetString(Na9Header, (NA9_CALL_SIZE + 30), 30);
-            MyCity = System.Text.Encoding.ASCII.GetString(Na9Header, (NA9_CALL_SIZE + 60), 30);
-            MyState = System.Text.Encoding.ASCII.GetString(Na9Header, (NA9_CALL_SIZE + 90), 30);
-            MyPostalCode = System.Text.Encoding.ASCII.GetString(Na9Header, (NA9_CALL_SIZE + 120), 5);
+            Callsign = Encoding.ASCII.GetString(Na9Header, 0, NA9_CALL_SIZE);
+            MyName = Encoding.ASCII.GetString(Na9Header, NA9_CALL_SIZE, 30);
+            MyStreet = Encoding.ASCII.GetString(Na9Header, (NA9_CALL_SIZE + 30), 30);
+            MyCity = Encoding.ASCII.GetString(Na9Header, (NA9_CALL_SIZE + 60), 30);
+            MyState = Encoding.ASCII.GetString(Na9Header, (NA9_CALL_SIZE + 90), 30);
+            MyPostalCode = Encoding.ASCII.GetString(Na9Header, (NA9_CALL_SIZE + 120), 5);
             BitConverter.ToChar(Na9Header, (NA9_CALL_SIZE + 125));
-            ClubName = System.Text.Encoding.ASCII.GetString(Na9Header, (NA9_CALL_SIZE + 126), 30);
+            ClubName = Encoding.ASCII.GetString(Na9Header, (NA9_CALL_SIZE + 126), 30);
 
         }
     }
