@@ -499,11 +499,8 @@ namespace LogConv
                     }
                 // ARRL_UHF, ARRL_VHF_QP and ARRL_VHF_SS share the CQ_VHF handling.
                 case ContestType.ARRL_UHF:
-                    goto case ContestType.CQ_VHF;
                 case ContestType.ARRL_VHF_QP:
-                    goto case ContestType.CQ_VHF;
                 case ContestType.ARRL_VHF_SS:
-                    goto case ContestType.CQ_VHF;
                 case ContestType.CQ_VHF:
                     {
                         // The received exchange reaches GridSquare through Qth, so an existing Qth
@@ -521,15 +518,10 @@ namespace LogConv
                             ContestInformationSent = log.MyGridsquare;
                         break;
                     }
-                // AL_QP reaches MI_QP through CQ_160M, so all five contests share one handling.
                 case ContestType.AL_QP:
-                    goto case ContestType.CQ_160M;
                 case ContestType.CQ_160M:
-                    goto case ContestType.MI_QP;
                 case ContestType.FL_QP:
-                    goto case ContestType.MI_QP;
                 case ContestType.IN_QP:
-                    goto case ContestType.MI_QP;
                 case ContestType.MI_QP:
                     {
                         int serno;
@@ -558,9 +550,7 @@ namespace LogConv
                         break;
                     }
                 case ContestType.CQWW:
-                    goto case ContestType.YO_DX;
                 case ContestType.CQWW_RTTY:
-                    goto case ContestType.YO_DX;
                 case ContestType.YO_DX:
                     {
                         // An existing CQ zone wins over the generic Zone, which is cleared either
@@ -579,7 +569,7 @@ namespace LogConv
                             // class gives a negative Substring length. Both throw into the catch,
                             // and neither field is set.
                             TransmitterCount = Convert.ToInt32(Class.Substring(0, Class.Length - 1));
-                            Category = Convert.ToString(Class.Substring(Class.Length - 1)).ToUpper();
+                            Category = Class.Substring(Class.Length - 1).ToUpper();
                             // An unknown category letter is only logged; the value is kept.
                             if (Category != "A" && Category != "B" && Category != "C" && Category != "D" && Category != "E" && Category != "F")
                                 LogFile.logCallBack(LogLevelType.Error, "Invalid category encountered: " + Category);
@@ -718,7 +708,6 @@ namespace LogConv
                         break;
                     }
                 case ContestType.SAC:
-                    goto case ContestType.WAE;
                 case ContestType.WAE:
                     {
                         if (TransmitterPowerReceived == null)
@@ -731,7 +720,6 @@ namespace LogConv
                         break;
                     }
                 case ContestType.STEW_PERRY:
-                    goto case ContestType.TOEC;
                 case ContestType.TOEC:
                     {
                         if (GridSquare == null && Qth != null)
@@ -783,7 +771,6 @@ namespace LogConv
                         break;
                     }
                 case ContestType.ARRL_DX:
-                    goto case ContestType.ARRLDX_CONTEST_DX;
                 case ContestType.ARRLDX_CONTEST_DX:
                     {
                         if (!string.IsNullOrEmpty(ContestInformationReceived))

@@ -636,7 +636,7 @@ namespace LogConv {
 							// "2A" gives count 2 and category A. A one-character or non-numeric
 							// prefix throws and is logged.
 							TransmitterCount = Convert.ToInt32(Class.Substring(0, Class.Length - 1));
-							Category = Convert.ToString(Class.Substring(Class.Length - 1)).ToUpper();
+							Category = Class.Substring(Class.Length - 1).ToUpper();
 
 							if ((Category != "A") && (Category != "B") && (Category != "C") && (Category != "D") && (Category != "E") && (Category != "F")) {
 								LogFile.logCallBack(LogLevelType.Error, "Invalid category encountered: " + Category);
