@@ -201,7 +201,6 @@ namespace LogConv
 
 			FieldInfo[] fi = typeof(QSO).GetFields();
 			object[] attrs;
-			string paramName;
 			AdifFieldAttribute aa;
 
 			foreach (FieldInfo info in fi)
@@ -728,7 +727,7 @@ namespace LogConv
 				LogFile.CallbackMessage(LogLevelType.Error, "Error encountered when trying to store the value " +
 					fieldValue + " into the field " + fieldName);
 
-				if (fieldName.ToString().ToLower() == "srx")
+				if (fieldName.ToLower() == "srx")
 				{
 					LogFile.CallbackMessage(LogLevelType.Warning,
 						"The srx field may contain non-numeric information, which violates the ADIF standard.  Try using the -srx option to copy this value to the srx_string instead.");
@@ -771,10 +770,7 @@ namespace LogConv
 
 			type = typeof(QSO);
 
-			if (fieldNameType == 0)
-				fieldNameType = 1;
-
-			while (1 > 0)
+			while (true)
 			{
 				// Get the first field
 				fieldNameType = getNextField2(ref fieldName, ref fieldValue);
@@ -1036,8 +1032,8 @@ namespace LogConv
 
 							case "LogConv.ContestType":
 								ContestType contestType = (ContestType)memberValue;
-								if (((ContestType)memberValue == ContestType.Unknown) ||
-									((ContestType)memberValue == ContestType.GENERAL_QSO))
+								if ((contestType == ContestType.Unknown) ||
+									(contestType == ContestType.GENERAL_QSO))
 									continue;
 								if (adifContestNames.Contains(contestType))
 								{
