@@ -15,7 +15,6 @@ namespace LogConv
       cbrCategoryNames, cbrJIDXCategoryNames, cbrModeNames;
     List<string> cbrPowerCategoryNames;
     string Frequency;
-    FileStream f;
     int FieldCount;
     string SentExchange;
     string NameAppend, DisplayName;
@@ -197,52 +196,52 @@ namespace LogConv
         Type thisType = this.GetType();
         for (int i = 0; i < QSOFieldArray.Length; i++)
         {
-          string s1 = null;
+          string fieldValue = null;
           // Each field value is looked up in this order: the contact's field Name, then its
           // AltName, then the log's own field. The log's own field is checked only for names
           // starting with "My" (first with the prefix, then without) or for station_callsign. Then
           // Default is used, and last NoValue.
-          s1 = GetValue(qso, objectType, QSOFieldArray[i].Name);
-          if (String.IsNullOrEmpty(s1))
+          fieldValue = GetValue(qso, objectType, QSOFieldArray[i].Name);
+          if (String.IsNullOrEmpty(fieldValue))
           {
-            s1 = GetValue(qso, objectType, QSOFieldArray[i].AltName);
+            fieldValue = GetValue(qso, objectType, QSOFieldArray[i].AltName);
           }
-          if (String.IsNullOrEmpty(s1))
+          if (String.IsNullOrEmpty(fieldValue))
           {
             // Substring(0, 2) throws for a Name shorter than two characters. Inside this try
             // block, that surfaces as an error for this contact's callsign.
             if (QSOFieldArray[i].Name.Substring(0, 2) == "My")
             {
-              s1 = GetValue(this, thisType, QSOFieldArray[i].Name);
-              if (s1 == null)
+              fieldValue = GetValue(this, thisType, QSOFieldArray[i].Name);
+              if (fieldValue == null)
               {
-                s1 = GetValue(this, thisType, QSOFieldArray[i].Name.Substring(2));
+                fieldValue = GetValue(this, thisType, QSOFieldArray[i].Name.Substring(2));
               }
             }
             else if (QSOFieldArray[i].Name.ToLower() == "station_callsign")
             {
-              s1 = GetValue(this, thisType, QSOFieldArray[i].Name);
+              fieldValue = GetValue(this, thisType, QSOFieldArray[i].Name);
             }
           }
           if (i > 0)
           {
             strOutputLine.Append(" ");
           }
-          if (String.IsNullOrEmpty(s1) && QSOFieldArray[i].Default != null)
+          if (String.IsNullOrEmpty(fieldValue) && QSOFieldArray[i].Default != null)
           {
-            s1 = QSOFieldArray[i].Default;
+            fieldValue = QSOFieldArray[i].Default;
           }
-          if (String.IsNullOrEmpty(s1))
+          if (String.IsNullOrEmpty(fieldValue))
           {
             if (QSOFieldArray[i].NoValue != null)
             {
-              s1 = QSOFieldArray[i].NoValue;
+              fieldValue = QSOFieldArray[i].NoValue;
             }
             else
             {
               // The placeholder is one question mark per column character. A field Size above 26
               // makes Substring throw.
-              s1 = "??????????????????????????".Substring(0, QSOFieldArray[i].Size);
+              fieldValue = "??????????????????????????".Substring(0, QSOFieldArray[i].Size);
               if (QSOFieldArray[i].Name.Substring(0, 2) != "My")
               {
                 LogFile.CallbackMessage(LogLevelType.Info, "The input file's " + QSOFieldArray[i].Name + " field could not be found and must be filled in manually.");
@@ -254,20 +253,20 @@ namespace LogConv
             }
             // Empty values are written with the plain column format. Numeric Formatting is applied
             // only to values that parse as integers.
-            strOutputLine.Append(String.Format(QSOFieldArray[i].Format, s1));
+            strOutputLine.Append(String.Format(QSOFieldArray[i].Format, fieldValue));
           }
           else
           {
             double Value = 0.0;
             // Formatting such as a zero-padding specifier only works on a number, so the string is
             // converted first. A value outside the int range makes Convert.ToInt32 throw.
-            if (QSOFieldArray[i].Formatting != null && double.TryParse(s1, System.Globalization.NumberStyles.Integer, null, out Value))
+            if (QSOFieldArray[i].Formatting != null && double.TryParse(fieldValue, System.Globalization.NumberStyles.Integer, null, out Value))
             {
-              strOutputLine.Append(String.Format(QSOFieldArray[i].Format, Convert.ToInt32(s1)));
+              strOutputLine.Append(String.Format(QSOFieldArray[i].Format, Convert.ToInt32(fieldValue)));
             }
             else
             {
-              strOutputLine.Append(String.Format(QSOFieldArray[i].Format, s1));
+              strOutputLine.Append(String.Format(QSOFieldArray[i].Format, fieldValue));
             }
           }
         }
@@ -291,18 +290,17 @@ namespace LogConv
       ref SortedList SortedFields, ref CBRFieldInfo[] FieldArray)
     {
       string ColumnFormat;
-      XmlNode documentElementNode = xmlConfig.DocumentElement;
-      documentElementNode = xmlConfig.SelectSingleNode(xPath);
-      if (documentElementNode != null)
+      XmlNode fieldsNode = xmlConfig.SelectSingleNode(xPath);
+      if (fieldsNode != null)
       {
-        FieldArray = new CBRFieldInfo[documentElementNode.ChildNodes.Count];
+        FieldArray = new CBRFieldInfo[fieldsNode.ChildNodes.Count];
         if (SortedFields == null)
         {
           SortedFields = new SortedList();
         }
-        for (int i = 0; i < documentElementNode.ChildNodes.Count; i++)
+        for (int i = 0; i < fieldsNode.ChildNodes.Count; i++)
         {
-          XmlNode currentOptionalNode = documentElementNode.ChildNodes[i];
+          XmlNode currentOptionalNode = fieldsNode.ChildNodes[i];
           CBRFieldInfo FieldInfo = new CBRFieldInfo();
           FieldInfo.Name = currentOptionalNode.Attributes["Name"].Value;
           if (currentOptionalNode.Attributes["AltName"] != null)
@@ -374,29 +372,26 @@ namespace LogConv
       Stream myStrm =
         executingAssembly.GetManifestResourceStream(assemblyName + "." + cXmlFileName);
 
-      string CBRConfigXMLWorker;
+      string configXml;
       using (StreamReader myReader = new StreamReader(myStrm))
       {
-        CBRConfigXMLWorker = myReader.ReadToEnd();
-        myStrm.Close();
-        myStrm = null;
+        configXml = myReader.ReadToEnd();
       }
-      xmlConfig.Load(new StringReader(CBRConfigXMLWorker.ToString()));
+      xmlConfig.Load(new StringReader(configXml));
 
       // The contest is matched on its Name attribute here. parseFile matches on DisplayName
       // instead.
       myPath = @"//CBRConfig//Contests//Contest[@Name=""" + Contest.ToString() + @"""]";
-      XmlNode myNode = xmlConfig.DocumentElement;
-      myNode = xmlConfig.SelectSingleNode(myPath);
-      if (myNode != null)
+      XmlNode contestNode = xmlConfig.SelectSingleNode(myPath);
+      if (contestNode != null)
       {
-        if (myNode.Attributes["DisplayName"] != null)
+        if (contestNode.Attributes["DisplayName"] != null)
         {
-          DisplayName = myNode.Attributes["DisplayName"].Value;
+          DisplayName = contestNode.Attributes["DisplayName"].Value;
         }
-        if (myNode.Attributes["NameAppend"] != null)
+        if (contestNode.Attributes["NameAppend"] != null)
         {
-          NameAppend = myNode.Attributes["NameAppend"].Value;
+          NameAppend = contestNode.Attributes["NameAppend"].Value;
         }
         // Header fields are loaded only so their names can be checked, as for ARRL-SECTION below.
         // Their array is discarded.
@@ -778,7 +773,7 @@ namespace LogConv
 		  }
 		  else
 		  {
-			strOutput.Append("\r\nLOCATION: " + this.ArrlSection.ToString());
+			strOutput.Append("\r\nLOCATION: " + this.ArrlSection);
 		  }
 		}
 		else {
@@ -814,8 +809,8 @@ namespace LogConv
 
       // The header is written with WriteLine, so the SOAPBOX line is terminated before the first
       // contact line.
-      f = File.Create(fileName);
-      textWriter = new StreamWriter(f);
+      fileStream = File.Create(fileName);
+      textWriter = new StreamWriter(fileStream);
       textWriter.WriteLine(strOutput.ToString());
       textWriter.Flush();
 
@@ -861,7 +856,7 @@ namespace LogConv
       }
       finally
       {
-        f.Close();
+        fileStream.Close();
       }
     }
 
@@ -885,14 +880,12 @@ namespace LogConv
       Stream myStrm =
         executingAssembly.GetManifestResourceStream(assemblyName + "." + cXmlFileName);
 
-      string CBRConfigXMLWorker;
+      string configXml;
       using (StreamReader myReader = new StreamReader(myStrm))
       {
-        CBRConfigXMLWorker = myReader.ReadToEnd();
-        myStrm.Close();
-        myStrm = null;
+        configXml = myReader.ReadToEnd();
       }
-      xmlConfig.Load(new StringReader(CBRConfigXMLWorker.ToString()));
+      xmlConfig.Load(new StringReader(configXml));
       textReader = new StreamReader(fileName, System.Text.Encoding.ASCII);
       // Header lines are trimmed. Blank lines and keys with an empty value are skipped, and a
       // non-blank line with no colon is an error. The end of the file (null) ends the header.
@@ -1070,21 +1063,21 @@ namespace LogConv
           case "CONTEST":
             string contestName = strValue;
             string extraInfo = null;
-            XmlNode documentElementNode = xmlConfig.DocumentElement;
+            XmlNode contestNode;
             // The contest is first matched on the whole DisplayName. If that fails, the text after
             // the last hyphen is taken as a mode suffix and the name keeps its trailing hyphen.
             // Example: "CQ-WW-CW" is retried as "CQ-WW-" with suffix "CW".
             myPath = @"//CBRConfig//Contests//Contest[@DisplayName=""" + contestName + @"""]";
-            documentElementNode = xmlConfig.SelectSingleNode(myPath);
-            if (documentElementNode == null)
+            contestNode = xmlConfig.SelectSingleNode(myPath);
+            if (contestNode == null)
             {
               if (contestName.IndexOf("-") > -1)
               {
                 extraInfo = contestName.Substring(contestName.LastIndexOf("-") + 1);
                 contestName = contestName.Substring(0, contestName.LastIndexOf("-") + 1);
                 myPath = @"//CBRConfig//Contests//Contest[@DisplayName=""" + contestName + @"""]";
-                documentElementNode = xmlConfig.SelectSingleNode(myPath);
-                if (documentElementNode == null)
+                contestNode = xmlConfig.SelectSingleNode(myPath);
+                if (contestNode == null)
                 {
                   throw new Exception("Cabrillo input of " + strValue + " logs is not currently supported.");
                 }
@@ -1094,7 +1087,7 @@ namespace LogConv
                 throw new Exception("Cabrillo input of " + strValue + " logs is not currently supported.");
               }
             }
-            Contest = LogFile.GetContest(documentElementNode.Attributes["Name"].Value);
+            Contest = LogFile.GetContest(contestNode.Attributes["Name"].Value);
             if (Contest == ContestType.Unknown)
             {
               throw new Exception("Cabrillo input of " + strValue + " logs is not currently supported.");
@@ -1230,7 +1223,7 @@ namespace LogConv
 
     internal override void NormalizeFields() {
       ColumnType column;
-      int value;
+      int index;
       Frequency = null;
       for (int i = 0; i < columns.Count; i++)
       {
@@ -1249,14 +1242,14 @@ namespace LogConv
             // Leading zeros are stripped so a padded value such as "07000" compares equal to the
             // table entry "7000".
             strColumnValue = strColumnValue.TrimStart(new char[] { '0' });
-            value = cbrBandNames.IndexOfValue(strColumnValue);
+            index = cbrBandNames.IndexOfValue(strColumnValue);
             // When the value is not an exact band edge, it is treated as a frequency. The code
             // picks the highest table entry with the same number of digits that does not exceed
             // it. This depends on cbrBandNames being sorted by BandType in rising frequency.
             // Example: "14025" is compared with 10000 and 14000, and the loop stops at 18068, so
             // the result is 14000. A value below every same-length entry, or a non-numeric value,
             // ends with strNewValue empty or with Convert throwing.
-            if (value == -1)
+            if (index == -1)
             {
               string strNewValue = "";
               int intColumnValue = Convert.ToInt32(strColumnValue);
@@ -1273,11 +1266,11 @@ namespace LogConv
               }
               if (strNewValue != "")
               {
-                value = cbrBandNames.IndexOfValue(strNewValue);
+                index = cbrBandNames.IndexOfValue(strNewValue);
                 // Only bands below 902 MHz carry a frequency in kHz, so only those yield a MHz
                 // frequency. Example: 14025 / 1000 = 14.025. For the higher bands Frequency stays
                 // null.
-                if ((BandType)cbrBandNames.GetKey(value) < BandType.Band902)
+                if ((BandType)cbrBandNames.GetKey(index) < BandType.Band902)
                 {
                   double freqTmp = Convert.ToDouble(column.fieldValue) / 1000;
                   Frequency = Convert.ToString(freqTmp);
@@ -1288,7 +1281,7 @@ namespace LogConv
                 throw new Exception("Invalid band detected: " + column.fieldValue);
               }
             }
-            column.fieldValue = (BandType)cbrBandNames.GetKey(value);
+            column.fieldValue = (BandType)cbrBandNames.GetKey(index);
             break;
           case "Date":
             // Turns yyyy-MM-dd into yyyyMMdd by taking the characters at offsets 0-3, 5-6 and 8-9.
@@ -1306,10 +1299,10 @@ namespace LogConv
           case "Mode":
             // Mode tokens are compared in upper case against the log's mode names (CW, PH, FM, RY,
             // MIXED).
-            value = cbrModeNames.IndexOfValue(column.fieldValue.ToString().ToUpper());
-            if (value != -1)
+            index = cbrModeNames.IndexOfValue(column.fieldValue.ToString().ToUpper());
+            if (index != -1)
             {
-              column.fieldValue = (ModeType)cbrModeNames.GetKey(value);
+              column.fieldValue = (ModeType)cbrModeNames.GetKey(index);
             }
             else
             {
