@@ -12,14 +12,12 @@ namespace LogConv
 	/// </summary>
 	class Ct9File : BinaryLogFile
 	{
-		const int CT9_HEADER_SIZE = 1024;
         /// <summary>
         /// Bytes per contact record; parseFile stops reading records when fewer than this many
         /// bytes remain.
         /// </summary>
         protected int CT_QSO_SIZE;
 		byte utc_flag;
-		StringBuilder strOutput = new StringBuilder();
 
 		/// <summary>
 		/// Filled in parseFile after the contest is known, because the band numbering depends on
@@ -112,19 +110,18 @@ namespace LogConv
             var fileStream = new FileStream(fileName, FileMode.Open);
 			this.binaryReader = new BinaryReader(fileStream);
            
-			byte tempByte;
 			string value;
             int listIndex;
 
 			// Each text field is fixed width with NUL padding; NULs become spaces and are trimmed
 			// off.
-			value = Encoding.UTF8.GetString(binaryReader.ReadBytes(32)).Replace('\0', ' ').Trim(); //appName
-			value = Encoding.UTF8.GetString(binaryReader.ReadBytes(12)).Replace('\0', ' ').Trim(); //appVersion
+			binaryReader.ReadBytes(32); //appName
+			binaryReader.ReadBytes(12); //appVersion
 
 			// Read before the contest is known, so it is mapped further down once the contest
 			// selects the VHF or the general table.
-			int tempInt1 = binaryReader.ReadUInt16(); //category
-			int tempInt2 = binaryReader.ReadUInt16(); //station
+			int category = binaryReader.ReadUInt16(); //category
+			binaryReader.ReadUInt16(); //station
 
 			this.Callsign = Encoding.UTF8.GetString(binaryReader.ReadBytes(32)).Replace('\0', ' ').Trim(); //stationCallsign
 			this.MyName = Encoding.UTF8.GetString(binaryReader.ReadBytes(32)).Replace('\0', ' ').Trim(); //stationOperator
@@ -137,8 +134,8 @@ namespace LogConv
 
 			// An unknown contest code stops the import, since band and field mappings all depend
 			// on the contest.
-			tempByte = binaryReader.ReadByte(); //stationContest
-			listIndex = ct9ContestValues.IndexOfKey((int)tempByte);
+			byte contestCode = binaryReader.ReadByte(); //stationContest
+			listIndex = ct9ContestValues.IndexOfKey((int)contestCode);
 			if (listIndex != -1)
 				this.Contest = (ContestType)ct9ContestValues.GetByIndex(listIndex);
 			else
@@ -148,13 +145,13 @@ namespace LogConv
 			// overrides it when it maps.
 			if ((Contest == ContestType.ARRL_VHF_SS) || (Contest == ContestType.ARRL_VHF_QP))
 			{
-				if (ct9VHFCategoryValues.Contains(tempInt1))
-					ContestCategory = (ContestCategoryType)ct9VHFCategoryValues[tempInt1];
+				if (ct9VHFCategoryValues.Contains(category))
+					ContestCategory = (ContestCategoryType)ct9VHFCategoryValues[category];
 			}
-			else if (ct9CategoryValues.Contains(tempInt1))
-				ContestCategory = (ContestCategoryType)ct9CategoryValues[tempInt1];
+			else if (ct9CategoryValues.Contains(category))
+				ContestCategory = (ContestCategoryType)ct9CategoryValues[category];
 			else
-				LogFile.logCallBack(LogLevelType.Error, "Invalid contest category value found in CT file: " + tempInt1);
+				LogFile.logCallBack(LogLevelType.Error, "Invalid contest category value found in CT file: " + category);
 
 			int mode = binaryReader.ReadByte(); //stationMode
 			// Mode 0 leaves the log mode unset, as for a mixed-mode log; other unknown values are
@@ -167,18 +164,18 @@ namespace LogConv
 					LogFile.logCallBack(LogLevelType.Error, "Invalid mode value found in CT file: " + mode);
 			}
 
-			tempInt1 = binaryReader.ReadByte(); //stationCategory
+			category = binaryReader.ReadByte(); //stationCategory
 			if ((Contest == ContestType.ARRL_VHF_SS) || (Contest == ContestType.ARRL_VHF_QP))
 			{
-				if (ct9VHFCategoryValues.Contains(tempInt1))
-					ContestCategory = (ContestCategoryType)ct9VHFCategoryValues[tempInt1];
+				if (ct9VHFCategoryValues.Contains(category))
+					ContestCategory = (ContestCategoryType)ct9VHFCategoryValues[category];
 				else
-					LogFile.logCallBack(LogLevelType.Error, "Invalid contest category value found in CT file: " + tempInt1);
+					LogFile.logCallBack(LogLevelType.Error, "Invalid contest category value found in CT file: " + category);
 			}
-			else if (ct9CategoryValues.Contains(tempInt1))
-				ContestCategory = (ContestCategoryType)ct9CategoryValues[tempInt1];
+			else if (ct9CategoryValues.Contains(category))
+				ContestCategory = (ContestCategoryType)ct9CategoryValues[category];
 			else
-				LogFile.logCallBack(LogLevelType.Error, "Invalid contest category value found in CT file: " + tempInt1);
+				LogFile.logCallBack(LogLevelType.Error, "Invalid contest category value found in CT file: " + category);
 
 			binaryReader.ReadByte(); //QSOcount
 			binaryReader.ReadByte(); //QSOcount
@@ -187,10 +184,10 @@ namespace LogConv
 			binaryReader.ReadByte(); //unused1
 
 			// Profile fields are read only to keep the offsets aligned; most values are discarded.
-			value = Encoding.UTF8.GetString(binaryReader.ReadBytes(28)); //profName
-			value = Encoding.UTF8.GetString(binaryReader.ReadBytes(64)).Replace('\0', ' ').Trim(); //profStationCallsign
-			value = Encoding.UTF8.GetString(binaryReader.ReadBytes(64)).Replace('\0', ' ').Trim(); //profOperator
-			value = Encoding.UTF8.GetString(binaryReader.ReadBytes(64)).Replace('\0', ' ').Trim(); //profAddress1
+			binaryReader.ReadBytes(28); //profName
+			binaryReader.ReadBytes(64); //profStationCallsign
+			binaryReader.ReadBytes(64); //profOperator
+			binaryReader.ReadBytes(64); //profAddress1
 
 			MyPostalCode = Encoding.UTF8.GetString(binaryReader.ReadBytes(16)).Replace('\0', ' ').Trim(); //profAddressCity
 
@@ -219,7 +216,7 @@ namespace LogConv
 
 			this.MyCountry = Encoding.UTF8.GetString(binaryReader.ReadBytes(61)).Replace('\0', ' ').Trim(); //profCountry
 
-			value = Encoding.UTF8.GetString(binaryReader.ReadBytes(67)).Replace('\0', ' ').Trim(); //profAuxAddress
+			binaryReader.ReadBytes(67); //profAuxAddress
 
 			ClubName = Encoding.UTF8.GetString(binaryReader.ReadBytes(64)).Replace('\0', ' ').Trim(); //profClub
 
@@ -227,20 +224,20 @@ namespace LogConv
 			// skip all 24, keeping both paths equal in length.
 			if (Contest == ContestType.ARRL_SS)
 			{
-				value = Encoding.UTF8.GetString(binaryReader.ReadBytes(2)); //LocCity
+				binaryReader.ReadBytes(2); //LocCity
 				Precedence = Encoding.UTF8.GetString(binaryReader.ReadBytes(1)); //LocPrec
 
-				value = Encoding.UTF8.GetString(binaryReader.ReadBytes(3)); //LocQTH
+				binaryReader.ReadBytes(3); //LocQTH
 				Check = Encoding.UTF8.GetString(binaryReader.ReadBytes(2)); //LocCK
 
-				value = Encoding.UTF8.GetString(binaryReader.ReadBytes(16)); //unused2
+				binaryReader.ReadBytes(16); //unused2
 			}
 			else
-				value = Encoding.UTF8.GetString(binaryReader.ReadBytes(24)); //unused2
+				binaryReader.ReadBytes(24); //unused2
 
 			MyGridsquare = Encoding.UTF8.GetString(binaryReader.ReadBytes(8)).Replace('\0', ' ').Trim(); //profGabbrev
 
-			value = Encoding.UTF8.GetString(binaryReader.ReadBytes(2)); //unused3
+			binaryReader.ReadBytes(2); //unused3
 			// This value feeds the contest-specific extra field set below.
 			value = Encoding.UTF8.GetString(binaryReader.ReadBytes(8)).Replace('\0', ' ').Trim(); //unused4
 
@@ -258,9 +255,9 @@ namespace LogConv
 					case "ArrlSection":
 						// A section is stored only if the synonym table gives a name that is also
 						// a defined section; otherwise nothing is set.
-						var o2 = LogFile.ExtrapolationEngine.GetSynonym("ARRLSections", value.ToUpper());
-						if (o2 != null && Enum.IsDefined(typeof(ArrlSectionType), o2.ToUpper()))
-							setValue[0] = o2;
+						var section = LogFile.ExtrapolationEngine.GetSynonym("ARRLSections", value.ToUpper());
+						if (section != null && Enum.IsDefined(typeof(ArrlSectionType), section.ToUpper()))
+							setValue[0] = section;
 						break;
 
 					default:
@@ -284,20 +281,20 @@ namespace LogConv
 
 
 			// Skips to the UTC flag, which decides later how contact times are converted.
-			value = Encoding.UTF8.GetString(binaryReader.ReadBytes(116)); //unused5
+			binaryReader.ReadBytes(116); //unused5
                           
 			utc_flag = binaryReader.ReadByte();
-            value = Encoding.UTF8.GetString(binaryReader.ReadBytes(1)); //unused6
+            binaryReader.ReadBytes(1); //unused6
 
 
-			tempInt2 = binaryReader.ReadByte(); //PWR
-			if (ct9PowerCategoryValues.ContainsKey(tempInt2))
-				CategoryPower = ct9PowerCategoryValues[tempInt2];
+			int power = binaryReader.ReadByte(); //PWR
+			if (ct9PowerCategoryValues.ContainsKey(power))
+				CategoryPower = ct9PowerCategoryValues[power];
 			else
-				LogFile.logCallBack(LogLevelType.Error, "Invalid power category value found in CT file: " + tempInt2);
+				LogFile.logCallBack(LogLevelType.Error, "Invalid power category value found in CT file: " + power);
 
 			// Skips the rest of the fixed header so contact records start at the expected offset.
-			value = Encoding.UTF8.GetString(binaryReader.ReadBytes(3235)); // unused7
+			binaryReader.ReadBytes(3235); // unused7
 
 			ct9BandValues = new SortedList();
 			// Keys are bands and values are file codes; parseQSO searches by value, so each code
@@ -395,8 +392,8 @@ namespace LogConv
 
 			q.Callsign = getString(14,true);
             // Skips 2 bytes before the 5-byte received-exchange field.
-            string temp = getString(2,false);
-            temp = getString(5,true);
+            getString(2,false);
+            string temp = getString(5,true);
 
 			if (temp.Length > 0)
 			{
@@ -452,7 +449,7 @@ namespace LogConv
 					q.SerialNumberReceived = serial;
 			}
 
-			temp = getString(3, false); //band identifier
+			getString(3, false); //band identifier
 
 			System.Byte bandEncoded = binaryReader.ReadByte();
 			// A single-band contest forces its band, but the band byte is still read to keep the
@@ -486,12 +483,12 @@ namespace LogConv
 			else if ((Contest == ContestType.ARRL_SS) || (Contest == ContestType.CQP))
 				q.SerialNumberReceived = binaryReader.ReadUInt16();
 			else
-				temp = getString(2, false); //RST
+				getString(2, false); //RST
 
 			if (rules.exchangeSerialNumber)
 				q.SerialNumberSent = binaryReader.ReadUInt16();
 			else
-				temp = getString(2, false);
+				getString(2, false);
 
 			if (Contest == ContestType.ARRL_FD)
 			{
@@ -499,9 +496,9 @@ namespace LogConv
 				q.Category = getString(1, false); //category mult (A-F)
 			}
 			else
-				temp = getString(2, false); //sent_exchange - 1A, 1B, etc., SS uses class 0F, 2A...
+				getString(2, false); //sent_exchange - 1A, 1B, etc., SS uses class 0F, 2A...
 
-			temp = getString(8, false); //band in Megahertz ascii
+			getString(8, false); //band in Megahertz ascii
 
 			// Seconds since 1970; with the flag clear, 25200 seconds (7 hours) are subtracted, for
 			// example 1000000 becomes 974800.
@@ -525,10 +522,10 @@ namespace LogConv
 				q.SerialNumberReceived = binaryReader.ReadUInt16();
 			}
 			else
-				temp = getString(2, false); //filler
+				getString(2, false); //filler
 
 			// Final 2 bytes of the record.
-			temp = getString(2, false); //filler
+			getString(2, false); //filler
 
 			return q;
 		}
