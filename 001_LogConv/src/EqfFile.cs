@@ -126,7 +126,7 @@ namespace LogConv
             this.CommonStartup();
             this.fileName = newFileName;
             this.textReader = new StreamReader(this.fileName, System.Text.Encoding.ASCII);
-            this.buffer = ((StreamReader)this.textReader).ReadLine();
+            this.buffer = this.textReader.ReadLine();
 
             // Determine contest type from file
             string contestName = this.buffer.Substring(220, 36).TrimEnd(new char[] { ' ' });
@@ -316,19 +316,18 @@ namespace LogConv
             for (int i = 0; i < this.columns.Count; i++)
             {
                 string fieldValue;
-                ColumnType e;
-                e = (ColumnType)this.columns[i];
-                fieldValue = Convert.ToString(e.fieldValue);
+                ColumnType column = (ColumnType)this.columns[i];
+                fieldValue = Convert.ToString(column.fieldValue);
                 // Empty fields become null rather than empty strings, so later code can test only
                 // for null.
                 if (fieldValue.Length > 0)
                 {
-                    switch (e.name)
+                    switch (column.name)
                     {
                         case ("BAND"):
                             if (this.bandNames.IndexOfKey(fieldValue) != -1)
                             {
-                                e.fieldValue = (BandType)this.bandNames[fieldValue];
+                                column.fieldValue = (BandType)this.bandNames[fieldValue];
                             }
                             else
                             {
@@ -342,12 +341,12 @@ namespace LogConv
                             // rather than guessed at.
                             if (fieldValue.IndexOf("/") > 0)
                             {
-                                e.fieldValue = null;
+                                column.fieldValue = null;
                             }
                             break;
 
                         case ("MODE"):
-                            e.fieldValue = ParseMode(fieldValue);
+                            column.fieldValue = ParseMode(fieldValue);
                             break;
 
                         case ("SENT"):
@@ -356,28 +355,28 @@ namespace LogConv
                             int sentIndex = fieldValue.IndexOf(" ");
                             if (sentIndex != -1)
                             {
-                                e.fieldValue = fieldValue.Substring(0, sentIndex);
+                                column.fieldValue = fieldValue.Substring(0, sentIndex);
                             }
                             else
                             {
-                                e.fieldValue = fieldValue;
+                                column.fieldValue = fieldValue;
                             }
                             break;
 
                         case ("STATE"):
                             // US states are tried before Canadian provinces; an unknown value is
                             // warned about but left as the raw string.
-                            if (Enum.IsDefined(typeof(StateType), e.fieldValue.ToString().ToUpper()))
+                            if (Enum.IsDefined(typeof(StateType), column.fieldValue.ToString().ToUpper()))
                             {
-                                e.fieldValue = (StateType)Enum.Parse(typeof(StateType), e.fieldValue.ToString().ToUpper());
+                                column.fieldValue = (StateType)Enum.Parse(typeof(StateType), column.fieldValue.ToString().ToUpper());
                             }
-                            else if (Enum.IsDefined(typeof(VEProvinceType), e.fieldValue.ToString().ToUpper()))
+                            else if (Enum.IsDefined(typeof(VEProvinceType), column.fieldValue.ToString().ToUpper()))
                             {
-                                e.fieldValue = (VEProvinceType)Enum.Parse(typeof(VEProvinceType), e.fieldValue.ToString().ToUpper());
+                                column.fieldValue = (VEProvinceType)Enum.Parse(typeof(VEProvinceType), column.fieldValue.ToString().ToUpper());
                             }
                             else
                             {
-                                LogFile.CallbackMessage(LogLevelType.Warning, "Unknown state detected: " + e.fieldValue);
+                                LogFile.CallbackMessage(LogLevelType.Warning, "Unknown state detected: " + column.fieldValue);
                             }
                             break;
 
@@ -385,14 +384,14 @@ namespace LogConv
                         case ("QSL_RCVD"):
                             // Unlike states, an unknown QSL code is replaced with Unknown so the
                             // field always holds the enum.
-                            if (Enum.IsDefined(typeof(QslStatusType), e.fieldValue.ToString().ToUpper()))
+                            if (Enum.IsDefined(typeof(QslStatusType), column.fieldValue.ToString().ToUpper()))
                             {
-                                e.fieldValue = (QslStatusType)Enum.Parse(typeof(QslStatusType), e.fieldValue.ToString().ToUpper());
+                                column.fieldValue = (QslStatusType)Enum.Parse(typeof(QslStatusType), column.fieldValue.ToString().ToUpper());
                             }
                             else
                             {
-                                LogFile.CallbackMessage(LogLevelType.Warning, "Unknown QSL status detected: " + e.fieldValue + ". Defaulting to Unknown.");
-                                e.fieldValue = QslStatusType.Unknown;
+                                LogFile.CallbackMessage(LogLevelType.Warning, "Unknown QSL status detected: " + column.fieldValue + ". Defaulting to Unknown.");
+                                column.fieldValue = QslStatusType.Unknown;
                             }
                             break;
 
@@ -402,10 +401,10 @@ namespace LogConv
                 }
                 else
                 {
-                    e.fieldValue = null;
+                    column.fieldValue = null;
                 }
 
-                this.columns[i] = e;    // write it back because the column is a value type copy
+                this.columns[i] = column;    // write it back because the column is a value type copy
             }
         }
 
