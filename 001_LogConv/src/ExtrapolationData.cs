@@ -56,7 +56,6 @@ namespace LogConv
 
         public ExtrapolationData()
         {
-            return;
         }
 
         /// <summary>
@@ -85,8 +84,6 @@ namespace LogConv
                     qso.Qth = null;
                 }
             }
-            
-            return;
         }
 
         /// <summary>
@@ -122,8 +119,6 @@ namespace LogConv
             {
                 Console.WriteLine(x.Message);
             }
-
-            return;
         }
 
         /// <summary>
@@ -209,7 +204,7 @@ namespace LogConv
                     // Anchoring makes the pattern match the whole value, e.g. pattern "CA|CAL"
                     // matches "CA" but not "CAN".
                     RegularExpression = "^(" + RegularExpression + ")$";
-                    m = Regex.Match(MatchValue.ToString().ToUpper(), RegularExpression);
+                    m = Regex.Match(MatchValue.ToUpper(), RegularExpression);
                     if (m.Success)
                     {
                         return (e.Value.ToUpper());
@@ -365,8 +360,6 @@ namespace LogConv
                     orig.Continent = (ContinentType)Enum.Parse(typeof(ContinentType), field_value.ToUpper());
                 }
             }
-
-            return;
         }
 
         internal static ExtrapolationData ExtrapolationDataFactory()
@@ -381,8 +374,8 @@ namespace LogConv
                 Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
                 // The resource name is prefixed with the executing assembly's simple name, e.g.
                 // "LogConv, Version=..." gives "LogConv.ExtrapolationData.xml".
-                string path = thisExe.FullName.Substring(0, thisExe.FullName.IndexOf(","));
-                System.IO.Stream file = thisExe.GetManifestResourceStream(path + ".ExtrapolationData.xml");
+                string assemblyName = thisExe.FullName.Substring(0, thisExe.FullName.IndexOf(","));
+                System.IO.Stream file = thisExe.GetManifestResourceStream(assemblyName + ".ExtrapolationData.xml");
                 using (System.IO.StreamReader sr = new StreamReader(file))
                 {
                     xmlString = sr.ReadToEnd();
