@@ -22,8 +22,7 @@ namespace LogConv
             try
             {
 				this.textReader = new StreamReader(newFileName, System.Text.Encoding.ASCII);
-				string line = null;
-                line = textReader.ReadLine();
+				string line = textReader.ReadLine();
 				while (line != null)
 				{
                     line = textReader.ReadLine();

@@ -12,8 +12,6 @@ namespace LogConv
 
         public static bool ParseCommandLine(string[] args)
         {
-            bool returnValue = true;
-
             // We shouldn't ever get here unless Main fails its argument checks. Without both
             // file names, as with -h, /h, -? or /? alone, the options are shown.
             if (args.Length < 2)
@@ -96,7 +94,7 @@ namespace LogConv
                 } // end for
             } // end if
 
-            return returnValue;
+            return true;
         } 
 
         public static void ShowOptions()
