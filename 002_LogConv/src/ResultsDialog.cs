@@ -7,7 +7,6 @@ namespace LogConv
 {
 	internal class ResultsDialog : System.Windows.Forms.Form
 	{
-		private System.Windows.Forms.Button ResultsOKButton;
 		private System.Windows.Forms.Button buttonResultsOK;
 		private System.Windows.Forms.TextBox textResults;
 		private System.Windows.Forms.Label labelLicensedTo;
