@@ -5,7 +5,7 @@ using Xunit;
 namespace LogConv.Tests
 {
     /// <summary>
-    /// One test a job of clogconv, run as a user runs it.
+    /// What clogconv does with each kind of log and option, run as a user runs it.
     /// </summary>
     public class ConsoleTests
     {
