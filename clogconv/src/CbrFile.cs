@@ -704,7 +704,6 @@ namespace LogConv
 
       if ( Contest != ContestType.ALL_ASIAN &&
 		       Contest != ContestType.ARRL_VHF_QP &&
-		       Contest != ContestType.ARRL_VHF_QP &&
 		       Contest != ContestType.ARRL_UHF &&
 		       Contest != ContestType.IARU &&
 		       Contest != ContestType.IN_QP &&
@@ -781,10 +780,10 @@ namespace LogConv
 		  strOutput.Append("\r\nLOCATION: ??????");
 		}
       }
-      strOutput.Append("\r\nCLAIMED-SCORE: " + this.ClaimedScore ?? string.Empty);
-      strOutput.Append("\r\nOPERATORS: " + this.Operator ?? string.Empty);
-      strOutput.Append("\r\nCLUB: " + this.ClubName ?? string.Empty);
-      strOutput.Append("\r\nNAME: " + this.MyName ?? string.Empty);
+      strOutput.Append("\r\nCLAIMED-SCORE: " + this.ClaimedScore);
+      strOutput.Append("\r\nOPERATORS: " + this.Operator);
+      strOutput.Append("\r\nCLUB: " + this.ClubName);
+      strOutput.Append("\r\nNAME: " + this.MyName);
       if (!String.IsNullOrEmpty(this.MyStreet))
       {
         // A multi-line street becomes one ADDRESS line per line. The empty piece between "\r" and
@@ -797,10 +796,10 @@ namespace LogConv
           }
         }
       }
-      strOutput.Append("\r\nADDRESS-CITY: " + this.MyCity ?? string.Empty);
-      strOutput.Append("\r\nADDRESS-STATE-PROVINCE: " + this.MyState ?? string.Empty);
-      strOutput.Append("\r\nADDRESS-POSTALCODE: " + this.MyPostalCode ?? string.Empty);
-      strOutput.Append("\r\nADDRESS-COUNTRY: " + this.MyCountry ?? string.Empty);
+      strOutput.Append("\r\nADDRESS-CITY: " + this.MyCity);
+      strOutput.Append("\r\nADDRESS-STATE-PROVINCE: " + this.MyState);
+      strOutput.Append("\r\nADDRESS-POSTALCODE: " + this.MyPostalCode);
+      strOutput.Append("\r\nADDRESS-COUNTRY: " + this.MyCountry);
       if (!String.IsNullOrEmpty(this.Email))
       {
         strOutput.Append("\r\nEMAIL: " + this.Email);
@@ -1104,7 +1103,6 @@ namespace LogConv
                 Mode = (ModeType)cbrModeNames.GetKey(cbrModeNames.IndexOfValue(extraInfo));
               }
               else if ((Contest != ContestType.ARRL_VHF_QP) &&
-                (Contest != ContestType.ARRL_VHF_QP) &&
                 (Contest != ContestType.ARRL_UHF))
               {
                 if (extraInfo == "SSB")
