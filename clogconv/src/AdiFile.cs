@@ -1137,10 +1137,7 @@ namespace LogConv
 				}
 			}
 
-			if (Type.GetType("QSO") == typeof(QSO))
-				strQso.Append("\r\n<eor>");
-			else
-				strQso.Append("\r\n<eoh>");
+			strQso.Append("\r\n<eoh>");
 			textWriter.WriteLine(strQso.ToString());
 		}
 
