@@ -83,10 +83,6 @@ public enum ContestType
 /// </summary>
 public enum ModeType 
 {
-	/// <summary>
-	/// Mixed sits among the single modes with no separate marker, so code that lists or loops over
-	/// all members sees it as one more mode.
-	/// </summary>
 	Unknown,
 	AM,
 	ASCI,
@@ -102,6 +98,10 @@ public enum ModeType
 	MFSK8,
 	MFSK16,
 	MT63,
+	/// <summary>
+	/// Mixed sits among the single modes with no separate marker, so code that lists or loops over
+	/// all members sees it as one more mode.
+	/// </summary>
 	Mixed,
 	PKT,
 	PAC,
